@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Panel_DigComplete : MonoBehaviour {
+
+    public void SetPanel () {}
+
+    /// <summary>
+    /// Closes the Complete panel first, then tells GameManager the expedition is over.
+    /// </summary>
+    public void EndDig () {
+
+        UIManager.instance.digSiteUI.DisablePanel( (System.Enum) UI_DigSite.PanelStates.Complete );
+
+        //Notify GameManager we are resetting our expedition 
+        GameManager.instance.CompleteExpedition();
+    }
+}
