@@ -2,7 +2,6 @@ using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Runs the dig-site tutorial as a chain of tasks: dialogue sets a task, a per-frame poll watches
@@ -485,7 +484,7 @@ public class Cutscene_Intro_DigSite : AbstractCutscene
             case CutsceneTasks.CatalogFlora:
             case CutsceneTasks.CatalogFauna:
             case CutsceneTasks.CatalogMineral:
-                if (UIManager.instance.digSiteUI.panelState == UI_DigSite.PanelStates.None)
+                if (UIManager.instance.digSiteUI.panelState == UI_DigSite.PanelStates.Game)
                 {
                     _taskComplete = true;
                 }

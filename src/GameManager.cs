@@ -1,9 +1,6 @@
-using External;
-using Logic;
 
 using DG.Tweening;
 using InControl;
-using Libraries.Welbevio;
 using System;
 using System.Collections;
 using System.Collections.Generic;

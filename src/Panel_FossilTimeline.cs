@@ -42,7 +42,7 @@ public class Panel_FossilTimeline : MonoBehaviour {
         for (int i = 0; i < Mathf.Clamp(GameManager.instance.specimens.Count, 0, 120); i++)
         {
             Specimen specimen = GameManager.instance.specimens[i];
-            if (specimen.type == Specimen.Types.Animal || specimen.type == Specimen.Types.Flora)
+            if (specimen.type == Specimen.Types.Animal || specimen.type == Specimen.Types.Plant)
             {
                 // Only found specimens (completeness above zero) are added, and a name already
                 // present is skipped, so calling SetPanel again adds only new ones.
@@ -109,7 +109,7 @@ public class Panel_FossilTimeline : MonoBehaviour {
     {
         for(int i = 0; i < _specimensInTimeline.Count; i++)
         {
-            if(_specimensInTimeline[i].specimen.type == Specimen.Types.Flora)
+            if(_specimensInTimeline[i].specimen.type == Specimen.Types.Plant)
             {
                 // Hidden entries are skipped by Reposition, so the rest close ranks.
                 _specimensInTimeline[i].gameObject.SetActive(value);

@@ -428,7 +428,7 @@ public class UI_Dialogue : MonoBehaviour
             case "[TEAM MEMBER FLORA]":
                 // The first character whose occupation recovers Flora, skipping the one named
                 // "Advisor"; empty if none.
-                Character floraTeamMember = GameManager.instance.charactersInScene.Find(x => x.info.occupation.recoverableType == Specimen.Types.Flora && x.info.fullName != "Advisor");
+                Character floraTeamMember = GameManager.instance.charactersInScene.Find(x => x.info.occupation.recoverableType == Specimen.Types.Plant && x.info.fullName != "Advisor");
                 if(floraTeamMember != null)
                 {
                     return floraTeamMember.info.fullName;
