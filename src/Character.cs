@@ -234,7 +234,7 @@ public class Character : MonoBehaviour
 		Tile_Stack_DigSite[] selectedStacks = null;
 		switch(info.occupation.occupationType)
 		{
-			case(Occupation.Occupations.Farmer):
+			default:
 				selectedStacks = stacks;
 				break;
 			case(Occupation.Occupations.Geologist):

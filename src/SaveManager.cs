@@ -45,7 +45,6 @@ public class SaveManager : MonoBehaviour
     private void Save(string key, JsonNode value)
     {
         _data[key] = value;
-        Directory.CreateDirectory(Application.persistentDataPath);
         File.WriteAllText(savePath, _data.ToJsonString());
     }
 

@@ -322,6 +322,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _prev = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
 
         public static void SetKey(KeyCode key, bool held) { if (held) _held.Add(key); else _held.Remove(key); }
         public static void SetMouseButton(int button, bool held) { SetKey(KeyCode.Mouse0 + button, held); }

@@ -28,6 +28,17 @@ namespace UnityEngine
         }
 
         public abstract bool OverlapPoint(Vector2 point);
+        public abstract Bounds bounds { get; }
+
+        /// <summary>World bounds of local corner points.</summary>
+        protected Bounds WorldBounds(IEnumerable<Vector2> corners)
+        {
+            List<Vector3> w = corners.Select(c => transform.TransformPoint(new Vector3(c.x + offset.x, c.y + offset.y, 0))).ToList();
+            if (w.Count == 0) return new Bounds(transform.position, Vector3.zero);
+            var min = new Vector3(w.Min(p => p.x), w.Min(p => p.y), transform.position.z);
+            var max = new Vector3(w.Max(p => p.x), w.Max(p => p.y), transform.position.z);
+            return new Bounds((min + max) / 2, max - min);
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -37,6 +48,10 @@ namespace UnityEngine
         {
             Vector2 p = Local(point);
             return Mathf.Abs(p.x) <= size.x / 2 && Mathf.Abs(p.y) <= size.y / 2;
+        }
+        public override Bounds bounds
+        {
+            get { return WorldBounds(new[] { new Vector2(-size.x / 2, -size.y / 2), new Vector2(size.x / 2, size.y / 2) }); }
         }
     }
 
@@ -54,6 +69,7 @@ namespace UnityEngine
             }
             return inside;
         }
+        public override Bounds bounds { get { return WorldBounds(points); } }
     }
 
     public struct RaycastHit2D

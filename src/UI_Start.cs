@@ -1,0 +1,230 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Hub for the start screen menus: intro, title, player creation, team select, credits, options
+/// and the tutorial choice. One panel is open at a time, tracked by _panelState, and each opens
+/// and closes with a fade.
+/// </summary>
+public class UI_Start : AbstractUI
+{
+    #region enums
+    public enum PanelStates
+    {
+        None,
+        Intro,
+        Title,
+        PlayerCreation,
+        TeamSelect,
+        Credits,
+        Options,
+        TutorialSelect
+    }
+    #endregion
+
+    #region variables
+    private PanelStates _panelState;
+
+    private Tweener _tweenEnable;
+    private Tweener _tweenDisable;
+    #endregion
+
+    #region serializedVariables
+    [SerializeField] private Panel_Intro _introPanel;
+    [SerializeField] private Panel_Title _titlePanel;
+    [SerializeField] private Panel_PlayerCreation _playerCreationPanel;
+    [SerializeField] private Panel_TeamSelect _teamSelectPanel;
+    [SerializeField] private Panel_Credits _creditsPanel;
+    [SerializeField] private Panel_Options _optionsPanel;
+    [SerializeField] private Panel_Tutorial_Select _tutorialSelectPanel;
+    #endregion
+
+    #region properties
+    public PanelStates panelState => _panelState;
+
+    public Panel_PlayerCreation playerCreationPanel => _playerCreationPanel;
+
+    public Panel_TeamSelect teamSelectPanel => _teamSelectPanel;
+    #endregion
+
+    #region abstractMethods
+    /// <summary>
+    /// Every panel is left inactive at alpha 0, so its first open fades it in from transparent.
+    /// </summary>
+    public override void SetUI()
+    {
+        _introPanel.panel.alpha = 0;
+        _titlePanel.panel.alpha = 0;
+        _playerCreationPanel.panel.alpha = 0;
+        _teamSelectPanel.panel.alpha = 0;
+        _creditsPanel.panel.alpha = 0;
+        _optionsPanel.panel.alpha = 0;
+        _tutorialSelectPanel.panel.alpha = 0;
+
+        _introPanel.gameObject.SetActive(false);
+        _titlePanel.gameObject.SetActive(false);
+        _playerCreationPanel.gameObject.SetActive(false);
+        _teamSelectPanel.gameObject.SetActive(false);
+        _creditsPanel.gameObject.SetActive(false);
+        _optionsPanel.gameObject.SetActive(false);
+        _tutorialSelectPanel.gameObject.SetActive(false);
+
+        _panelState = PanelStates.None;
+    }
+
+    /// <summary>
+    /// Plays the intro logos; the intro opens the title itself once they are shown.
+    /// </summary>
+    public override void StartUI()
+    {
+        EnablePanel(PanelStates.Intro);
+    }
+    #endregion
+
+    #region panelMethods
+    /// <summary>
+    /// Requests for the panel already open are ignored, and so are requests made while the
+    /// previous fade-in is still playing. Otherwise the open panel fades out as the new one fades in.
+    /// </summary>
+    public override void EnablePanel(System.Enum _panelStateEnum)
+    {
+        PanelStates panelState = (PanelStates)_panelStateEnum;
+
+        if (panelState != _panelState)
+        {
+            if (_tweenEnable.IsPlaying())
+                return;
+
+            if (_panelState != PanelStates.None)
+                DisablePanel(_panelState);
+
+            ActivatePanel(panelState);
+        }
+    }
+
+    /// <summary>
+    /// Each panel is activated, set up as it needs, and faded to alpha 1 over 0.5 s. Player
+    /// creation and team select are built once; team select only after the player is saved,
+    /// since it reads the player back. Options reread the screen settings on every open.
+    /// </summary>
+    private void ActivatePanel(PanelStates panelState)
+    {
+        UIPanel panel = null;
+
+        switch (panelState)
+        {
+            case PanelStates.Intro:
+                _introPanel.gameObject.SetActive(true);
+                _introPanel.PlayIntro();
+                panel = _introPanel.panel;
+                break;
+
+            case PanelStates.Title:
+                _titlePanel.gameObject.SetActive(true);
+                panel = _titlePanel.panel;
+                break;
+
+            case PanelStates.PlayerCreation:
+                _playerCreationPanel.gameObject.SetActive(true);
+                if (!_playerCreationPanel.set)
+                    _playerCreationPanel.SetPanel();
+                panel = _playerCreationPanel.panel;
+                break;
+
+            case PanelStates.TeamSelect:
+                _teamSelectPanel.gameObject.SetActive(true);
+                if (!_teamSelectPanel.set)
+                    _teamSelectPanel.SetPanel();
+                panel = _teamSelectPanel.panel;
+                break;
+
+            case PanelStates.Credits:
+                _creditsPanel.gameObject.SetActive(true);
+                panel = _creditsPanel.panel;
+                break;
+
+            case PanelStates.Options:
+                _optionsPanel.gameObject.SetActive(true);
+                _optionsPanel.SetPanel();
+                panel = _optionsPanel.panel;
+                break;
+
+            case PanelStates.TutorialSelect:
+                _tutorialSelectPanel.gameObject.SetActive(true);
+                panel = _tutorialSelectPanel.panel;
+                break;
+        }
+
+        if (panel != null)
+        {
+            _tweenEnable = DOTween.To(() => panel.alpha, x => panel.alpha = x, 1, 0.5f);
+            _tweenEnable.Play();
+        }
+        _panelState = panelState;
+    }
+
+    /// <summary>
+    /// Only the open panel can be disabled. The state clears at once; the panel's object is
+    /// deactivated when its 0.5 s fade to 0 completes.
+    /// </summary>
+    public override void DisablePanel(System.Enum _panelStateEnum)
+    {
+        PanelStates panelState = (PanelStates)_panelStateEnum;
+
+        if (panelState == _panelState)
+        {
+            _panelState = PanelStates.None;
+
+            GameObject panelObject = null;
+            UIPanel panel = null;
+
+            switch (panelState)
+            {
+                case PanelStates.Intro:
+                    panelObject = _introPanel.gameObject;
+                    panel = _introPanel.panel;
+                    break;
+
+                case PanelStates.Title:
+                    panelObject = _titlePanel.gameObject;
+                    panel = _titlePanel.panel;
+                    break;
+
+                case PanelStates.PlayerCreation:
+                    panelObject = _playerCreationPanel.gameObject;
+                    panel = _playerCreationPanel.panel;
+                    break;
+
+                case PanelStates.TeamSelect:
+                    panelObject = _teamSelectPanel.gameObject;
+                    panel = _teamSelectPanel.panel;
+                    break;
+
+                case PanelStates.Credits:
+                    panelObject = _creditsPanel.gameObject;
+                    panel = _creditsPanel.panel;
+                    break;
+
+                case PanelStates.Options:
+                    panelObject = _optionsPanel.gameObject;
+                    panel = _optionsPanel.panel;
+                    break;
+
+                case PanelStates.TutorialSelect:
+                    panelObject = _tutorialSelectPanel.gameObject;
+                    panel = _tutorialSelectPanel.panel;
+                    break;
+            }
+
+            if (panel != null)
+            {
+                _tweenDisable = DOTween.To(() => panel.alpha, x => panel.alpha = x, 0, 0.5f).OnComplete(() =>
+                {
+                    panelObject.SetActive(false);
+                });
+                _tweenDisable.Play();
+            }
+        }
+    }
+    #endregion
+}
