@@ -1,5 +1,6 @@
-// Stand-in for NGUI's UIRoot: the top of the UI. It scales itself so that manualHeight of its
-// units (UI pixels) span the UI camera's view, whose orthographicSize is 1 (two world units high).
+// Stand-in for NGUI's UIRoot: the top of the UI. On waking it scales itself so that manualHeight
+// of its units (UI pixels) fill the height of what the UI camera under it shows (two
+// orthographicSize in world units).
 using UnityEngine;
 
 public class UIRoot : MonoBehaviour
@@ -8,7 +9,8 @@ public class UIRoot : MonoBehaviour
 
     private void Awake()
     {
-        float s = 2f / manualHeight;
+        Camera cam = GetComponentInChildren<Camera>(true);
+        float s = cam != null ? 2f * cam.orthographicSize / manualHeight : 1f;
         transform.localScale = new Vector3(s, s, s);
     }
 }
