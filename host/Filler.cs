@@ -112,11 +112,15 @@ public static class Filler
             Engine.MakePrefab(go);
             return made;
         }
-        if (_own.Contains(f.Name)) return owner.GetComponent(type) ?? owner.gameObject.AddComponent(type);
-        var child = new GameObject(Name(f));
-        child.layer = owner.gameObject.layer;
-        child.transform.SetParent(owner.transform, false);
-        Component comp = child.GetComponent(type) ?? child.AddComponent(type);
+        GameObject holder = owner.gameObject;
+        if (!_own.Contains(f.Name))
+        {
+            holder = new GameObject(Name(f)) { layer = owner.gameObject.layer };
+            holder.transform.SetParent(owner.transform, false);
+        }
+        Component comp = holder.GetComponent(type);
+        if (comp != null) return comp;
+        comp = holder.AddComponent(type);
         Fill(comp);
         return comp;
     }

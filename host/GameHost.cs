@@ -100,7 +100,8 @@ public class GameHost
         string typeName = words[0].Substring(0, dot), method = words[0].Substring(dot + 1);
         Component target = Find(typeName + index);
         string argText = rest.Substring(words[0].Length).Trim();
-        string[] args = argText.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        // "quoted words" pass as one argument
+        string[] args = System.Text.RegularExpressions.Regex.Matches(argText, "\"([^\"]*)\"|\\S+").Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
         MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(x => x.Name == method).OrderBy(x => Math.Abs(x.GetParameters().Length - args.Length)).FirstOrDefault();
         if (m == null) throw new ArgumentException("no method " + method + " on " + typeName);
@@ -110,7 +111,7 @@ public class GameHost
         {
             bool last = i == ps.Length - 1;
             string text = last && ps[i].ParameterType == typeof(string) ? string.Join(" ", args.Skip(i)) : i < args.Length ? args[i] : null;
-            values[i] = Convert(text, ps[i].ParameterType);
+            values[i] = Convert(text, ps[i].ParameterType, target.GetType());
         }
         try
         {
@@ -122,7 +123,7 @@ public class GameHost
         }
     }
 
-    private static object Convert(string text, Type type)
+    private static object Convert(string text, Type type, Type owner)
     {
         if (text == null) return type.IsValueType ? Activator.CreateInstance(type) : null;
         if (type == typeof(string)) return text;
@@ -130,6 +131,7 @@ public class GameHost
         if (type == typeof(int)) return int.Parse(text);
         if (type == typeof(float)) return float.Parse(text, CultureInfo.InvariantCulture);
         if (type.IsEnum) return Enum.Parse(type, text, true);
+        if (type == typeof(Enum)) return owner.GetNestedTypes().Where(t => t.IsEnum && Enum.IsDefined(t, text)).Select(t => Enum.Parse(t, text)).First();
         if (type == typeof(Vector2) || type == typeof(Vector3))
         {
             float[] f = text.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
@@ -163,10 +165,9 @@ public class GameHost
         Component surface = Find(Spec(words, ref i));
         UIDragDropItem drag = item.GetComponent<UIDragDropItem>();
         if (drag == null) throw new ArgumentException("no drag item on " + item.name);
-        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        drag.GetType().GetMethod("OnDragDropStart", flags, null, Type.EmptyTypes, null).Invoke(drag, null);
+        drag.StartDragging();
         Frames(1);
-        drag.GetType().GetMethod("OnDragDropRelease", flags, null, new[] { typeof(GameObject) }, null).Invoke(drag, new object[] { surface.gameObject });
+        drag.StopDragging(surface.gameObject);
     }
 
     /// <summary>A screen point: "X Y", "tile X Y", "object NAME[@N]" or "ui NAME[@N]".</summary>

@@ -216,7 +216,11 @@ public static class Scenes
         Panel_TeamSelect team = Filler.Child<Panel_TeamSelect>(start.transform, "TeamSelect", false);
         Filler.Set(start, "_teamSelectPanel", team);
         Occupation.Occupations[] jobs = (Occupation.Occupations[])Enum.GetValues(typeof(Occupation.Occupations));
-        Children<Panel_TeamSelect_Occupation_Select>(team, "_occupationTabs", jobs.Length, (t, i) => Filler.Set(t, "_occupation", jobs[i]));
+        Children<Panel_TeamSelect_Occupation_Select>(team, "_occupationTabs", jobs.Length, (t, i) =>
+        {
+            Filler.Set(t, "_occupation", jobs[i]);
+            Toggle(t, 5, () => t.SelectTab(UIToggle.current.value));
+        });
         Filler.Fill(team);
         Filler.Set(Filler.Get(team, "_floraSelect"), "_type", Specimen.Types.Plant);
         Filler.Set(Filler.Get(team, "_faunaSelect"), "_type", Specimen.Types.Animal);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIButton: a clickable widget. isEnabled is its collider being on (so the
+// Stand-in for NGUI's UIButton: a clickable UI object. isEnabled is its collider being on (so the
 // pointer can reach it); a click (the OnClick message) runs onClick while it is enabled.
 using System.Collections.Generic;
 using UnityEngine;
