@@ -507,6 +507,8 @@ public class GameManager : MonoBehaviour
 
     public IEnumerator LoadData()
     {
+        // The name lists are not saved; team select needs them for a saved player without a team.
+        yield return StartCoroutine(DeserializeTeamInfo());
         yield return StartCoroutine(LoadSavedData());
     }
 

@@ -57,11 +57,28 @@ public class SaveManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the file and everything held, so the next start is a new player.
+    /// Removes the file and the player's progress, so the next start is a new player. The game
+    /// data read from the files (occupations, specimens at no completeness, periods) stays held,
+    /// so a player created after this in the same run is saved with the data it loads next start.
     /// </summary>
     public void DeleteData()
     {
-        _data = new JsonObject();
+        JsonObject kept = new JsonObject();
+
+        foreach (string key in new[] { "occupations", "specimens", "periods" })
+        {
+            if (_data[key] != null)
+            {
+                kept[key] = _data[key].DeepClone();
+            }
+        }
+
+        foreach (JsonNode specimen in kept["specimens"]?.AsArray() ?? new JsonArray())
+        {
+            specimen["completeness"] = 0;
+        }
+
+        _data = kept;
         File.Delete(savePath);
     }
 
