@@ -69,9 +69,9 @@ public static class Scenes
         return label;
     }
 
-    private static T[] Children<T>(Component owner, string field, int count, Action<T, int> set = null) where T : Component
+    private static T[] Children<T>(Component owner, string field, int count, Action<T, int> set = null, Transform parent = null) where T : Component
     {
-        T[] items = Enumerable.Range(0, count).Select(i => Filler.Child<T>(owner.transform, field.TrimStart('_') + i)).ToArray();
+        T[] items = Enumerable.Range(0, count).Select(i => Filler.Child<T>(parent ?? owner.transform, field.TrimStart('_') + i)).ToArray();
         if (set != null) for (int i = 0; i < count; i++) set(items[i], i);
         Filler.Set(owner, field, items);
         return items;
@@ -235,34 +235,76 @@ public static class Scenes
     {
         Panel_LocationSelect select = Filler.Child<Panel_LocationSelect>(office.transform, "LocationSelect", false);
         Filler.Set(office, "_locationSelectPanel", select);
-        Children<Panel_LocationSelect_Location_Option>(select, "_locationOptions", 8);
-        Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 3);
+        // The flags and the site cards are toggle groups; a flag's toggle selects its location.
+        Children<Panel_LocationSelect_Location_Option>(select, "_locationOptions", 8, (o, i) => Toggle(o, 6, o.SelectOption));
+        Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 3, (o, i) => o.uiToggle.group = 7);
         Filler.Fill(select);
 
         Panel_FossilTimeline timeline = Filler.Child<Panel_FossilTimeline>(office.transform, "FossilTimeline", false);
         Filler.Set(office, "_fossilTimelinePanel", timeline);
         Children<BoxCollider2D>(timeline, "_scrollCols", 2);
         Filler.Fill(timeline);
+        Hidden(timeline.popupRecovery.panel);
 
         Filler.Set(office, "_fossilRecordPanel", FossilRecord(office.transform));
 
         Panel_Landscapes landscapes = Filler.Child<Panel_Landscapes>(office.transform, "Landscapes", false);
         Filler.Set(office, "_landscapesPanel", landscapes);
+        UICenterOnChild carousel = ScrollContent(landscapes, "_centerOn");
         Children<Panel_Landscapes_Landscape>(landscapes, "_landscapes", 4, (l, i) =>
         {
             Filler.Set(l, "_period", (Periods)i);
+            l.transform.localPosition = new Vector3(i * 1000, 0, 0);
             Children<UITexture>(l, "_landscapeLayers", 3);
             Children<Transform>(l, "_infoPoints", 3);
-        });
+        }, carousel.transform);
         Filler.Fill(landscapes);
+    }
+
+    /// <summary>
+    /// A clipped scroll view of one 800 by 600 page under owner, and its content that centres a
+    /// child (owner's field and, when given, a second field name the same component).
+    /// </summary>
+    private static UICenterOnChild ScrollContent(Component owner, string field, string field2 = null)
+    {
+        UIPanel view = Filler.Child<UIPanel>(owner.transform, "ScrollView");
+        view.baseClipRegion = new Vector4(0, 0, 800, 600);
+        UIScrollView scroll = view.gameObject.AddComponent<UIScrollView>();
+        UICenterOnChild content = Filler.Child<UICenterOnChild>(view.transform, "Content");
+        Filler.Set(owner, field, content);
+        if (field2 != null) Filler.Set(owner, field2, content);
+        if (owner is Panel_FossilRecord) Filler.Set(owner, "_scrollView", scroll);
+        return content;
+    }
+
+    /// <summary>A popup panel that starts closed: inactive and faded out.</summary>
+    private static void Hidden(UIPanel panel)
+    {
+        panel.alpha = 0;
+        panel.gameObject.SetActive(false);
     }
 
     private static Panel_FossilRecord FossilRecord(Transform parent)
     {
         Panel_FossilRecord record = Filler.Child<Panel_FossilRecord>(parent, "FossilRecord", false);
-        Children<Panel_FossilRecord_PeriodArea>(record, "_periodAreas", 4, (a, i) => Filler.Set(a, "_period", (Periods)i));
-        Children<UI2DSprite>(record, "_fossilRecordHighlights", 4);
+        // One page per period side by side; each lists its specimens in rows of four.
+        UICenterOnChild pages = ScrollContent(record, "_centerOnChild", "_centerOn");
+        Children<Panel_FossilRecord_PeriodArea>(record, "_periodAreas", 4, (a, i) =>
+        {
+            Filler.Set(a, "_period", (Periods)i);
+            a.transform.localPosition = new Vector3(i * 1000, 0, 0);
+            Panel_FossilRecord_Grid grid = (Panel_FossilRecord_Grid)Filler.Get(a, "_grid");
+            grid.maxPerLine = 4;
+            grid.cellWidth = 150;
+            grid.cellHeight = 100;
+            grid.transform.localPosition = new Vector3(-225, 150, 0);
+        }, pages.transform);
+        // The first period's page is the one shown, and lit, when the record opens.
+        Children<UI2DSprite>(record, "_fossilRecordHighlights", 4, (h, i) => h.alpha = i == 0 ? 0.5f : 0);
         Filler.Fill(record);
+        Popup_Recovery notebook = (Popup_Recovery)Filler.Get(record, "_notebook");
+        Filler.Set(record, "_notebookPanel", notebook.panel);
+        Hidden(notebook.panel);
         return record;
     }
 
@@ -271,7 +313,7 @@ public static class Scenes
         Filler.Set(dig, "_fossilTimelinePanel", FossilRecord(dig.transform));
         Children<UI_DigSite_CharacterSelect>(dig, "_characterSelect", 3);
         Panel_DigStart start = Filler.Child<Panel_DigStart>(dig.transform, "DigStart", false);
-        Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 2);
+        Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 3);
         Filler.Fill(start);
         Filler.Set(dig, "_digStartPanel", start);
 

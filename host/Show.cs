@@ -11,7 +11,41 @@ public static class Show
     {
         if (c == null || !c.gameObject.activeInHierarchy) return false;
         UIRect rect = c.GetComponent<UIRect>() ?? c.GetComponentInParent<UIRect>();
-        return rect == null || rect.finalAlpha > 0.01f;
+        return (rect == null || rect.finalAlpha > 0.01f) && !Clipped(c.transform);
+    }
+
+    /// <summary>A scroll view shows only what lies within its clip region.</summary>
+    private static bool Clipped(Transform t)
+    {
+        for (Transform p = t.parent; p != null; p = p.parent)
+        {
+            UIPanel view = p.GetComponent<UIPanel>();
+            if (view == null || p.GetComponent<UIScrollView>() == null) continue;
+            Vector3 local = p.InverseTransformPoint(t.position);
+            Vector4 r = view.baseClipRegion;
+            if (Mathf.Abs(local.x - r.x) > r.z / 2 || Mathf.Abs(local.y - r.y) > r.w / 2) return true;
+        }
+        return false;
+    }
+
+    /// <summary>The office panels' pictures: map flags, timeline bars in their order, the lit period, landscape layers.</summary>
+    private static void Office(StringBuilder s)
+    {
+        foreach (Panel_LocationSelect_Location_Option flag in Object.FindObjectsOfType<Panel_LocationSelect_Location_Option>().Where(Visible))
+            s.AppendLine("flag: " + flag.name + (flag.uiToggle.value ? " selected" : ""));
+        foreach (Panel_FossilTimeline_Specimen bar in Object.FindObjectsOfType<Panel_FossilTimeline_Specimen>().Where(Visible).OrderBy(b => b.transform.localPosition.x))
+            s.AppendLine("bar: " + ((UI2DSprite)Filler.Get(bar, "_bottomIcon")).sprite2D.name + " " + bar.specimen.startPeriod + " to " + bar.specimen.endPeriod);
+        foreach (Panel_FossilRecord record in Object.FindObjectsOfType<Panel_FossilRecord>().Where(Visible))
+        {
+            UI2DSprite[] lit = (UI2DSprite[])Filler.Get(record, "_fossilRecordHighlights");
+            for (int i = 0; i < lit.Length; i++)
+                if (Visible(lit[i])) s.AppendLine("highlight: " + record.periodAreas[i].period);
+        }
+        foreach (Panel_Landscapes_Landscape land in Object.FindObjectsOfType<Panel_Landscapes_Landscape>().Where(Visible))
+        {
+            UITexture[] layers = (UITexture[])Filler.Get(land, "_landscapeLayers");
+            s.AppendLine("landscape " + Filler.Get(land, "_period") + ": layers" + string.Concat(Enumerable.Range(0, layers.Length).Where(i => Visible(layers[i])).Select(i => " " + i)));
+        }
     }
 
     private static string Tile(Tile tile)
@@ -33,6 +67,7 @@ public static class Show
         }
         foreach (UILabel label in Engine.objects.SelectMany(g => g.GetComponents<UILabel>()))
             if (!string.IsNullOrEmpty(label.text) && Visible(label)) s.AppendLine("label " + label.name + ": " + label.text.Replace("\n", " / "));
+        Office(s);
         GameManager gm = GameManager.instance;
         if (gm != null && gm.charactersInScene != null)
         {
