@@ -40,7 +40,7 @@ public class Panel_LocationSelect_DigSite_Option : MonoBehaviour
         _location = location;
         _nameLabel.text = "Dig Site " + location.name;
         // artifactFrequency is a fraction; 0.25 shows as "25%".
-        _informationLabel.text = "Artifact Amount: " + (location.artifactFrequency * 100).ToString() + "%" +
+        _informationLabel.text = "Artifact Amount: " + (location.artifactFrequency * 100).ToString("G7") + "%" +
             "\nEra: " + GameManager.instance.GetInfoOfPeriod(location.period).name;
     }
     public void SelectOption()
