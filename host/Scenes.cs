@@ -177,6 +177,11 @@ public static class Scenes
         UI_Dialogue dialogue = overall.dialoguePanel;
         foreach (UI_Dialogue_Choice choice in new[] { (UI_Dialogue_Choice)Filler.Get(dialogue, "_choiceBox1"), (UI_Dialogue_Choice)Filler.Get(dialogue, "_choiceBox2") })
             Filler.Set(choice, "_uiButton", choice.gameObject.AddComponent<UIButton>());
+        // The box holds the name, the line and the portrait (face and hair on its background); the tooltip box its text.
+        Transform box = (Transform)Filler.Get(dialogue, "_dialogueBox"), portrait = ((Component)Filler.Get(dialogue, "_bgSprite")).transform;
+        foreach (string field in new[] { "_nameLabel", "_dialogueLabel", "_bgSprite", "_faceSprite", "_hairSprite" })
+            ((Component)Filler.Get(dialogue, field)).transform.SetParent(field.Contains("Label") || field == "_bgSprite" ? box : portrait, false);
+        ((Component)Filler.Get(overall.tooltipPanel, "_dialogueLabel")).transform.SetParent((Transform)Filler.Get(overall.tooltipPanel, "tooltipTransform"), false);
         return root;
     }
 

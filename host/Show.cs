@@ -67,6 +67,9 @@ public static class Show
         }
         foreach (UILabel label in Engine.objects.SelectMany(g => g.GetComponents<UILabel>()))
             if (!string.IsNullOrEmpty(label.text) && Visible(label)) s.AppendLine("label " + label.name + ": " + label.text.Replace("\n", " / "));
+        UI_Dialogue dialogue = UIManager.instance != null && UIManager.instance.overallUI != null ? UIManager.instance.overallUI.dialoguePanel : null;
+        if (dialogue != null && ((Transform)Filler.Get(dialogue, "_dialogueBox")).localScale.x > 0 && Visible((UI2DSprite)Filler.Get(dialogue, "_bgSprite")))
+            s.AppendLine("portrait: " + ((UI2DSprite)Filler.Get(dialogue, "_faceSprite")).sprite2D.name + ", " + ((UI2DSprite)Filler.Get(dialogue, "_hairSprite")).sprite2D.name);
         Office(s);
         GameManager gm = GameManager.instance;
         if (gm != null && gm.charactersInScene != null)

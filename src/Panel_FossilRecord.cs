@@ -94,7 +94,7 @@ public class Panel_FossilRecord : MonoBehaviour {
 		_highlightSequence = DOTween.Sequence();
 		// _currentPeriodArea and _highlightSequence must exist before CenterOn, because centering
 		// raises onCenter, which runs HighlightPeriod and reads both.
-		_currentPeriodArea = _periodAreas[0];
+		if ( _currentPeriodArea == null ) _currentPeriodArea = _periodAreas[0];
 
 		_centerOnChild.CenterOn( _periodAreas[0].transform );
 

@@ -49,6 +49,7 @@ public class Panel_LocationSelect : MonoBehaviour
             // era.
             if(WorldManager.instance.locations[i].period == GameManager.instance.progressedPeriod || GameManager.instance.progressedPeriod == Periods.Complete)
             {
+                _locationOptions[i].gameObject.SetActive(true);
                 _locationOptions[i].SetOption(WorldManager.instance.locations[i]);
                 _locationOptions[i].GetComponent<UIToggle>().startsActive = true;
             }
