@@ -163,6 +163,7 @@ public static class Scenes
         office.gameObject.AddComponent<UIPanel>();
         OfficePanels(office);
         Filler.Fill(office);
+        FullScreenToggle(office.optionsPanel);
 
         UI_DigSite dig = Filler.Child<UI_DigSite>(rootObject.transform, "UI_DigSite", false);
         dig.gameObject.AddComponent<UIPanel>();
@@ -180,6 +181,12 @@ public static class Scenes
         return root;
     }
 
+    /// <summary>The options' full-screen checkbox tells the panel its value when it changes.</summary>
+    private static void FullScreenToggle(Panel_Options options)
+    {
+        Toggle((UIToggle)Filler.Get(options, "_fullscreenToggle"), 0, () => options.ChooseFullScreen(UIToggle.current.value));
+    }
+
     private static void StartPanels(UI_Start start)
     {
         Panel_PlayerCreation creation = Filler.Child<Panel_PlayerCreation>(start.transform, "PlayerCreation", false);
@@ -188,7 +195,11 @@ public static class Scenes
         Transform page2 = Filler.Child<UIWidget>(creation.transform, "Page2").transform;
         Filler.Set(creation, "_playerCreationPanel1", page1.GetComponent<UIWidget>());
         Filler.Set(creation, "_playerCreationPanel2", page2.GetComponent<UIWidget>());
-        Children<Panel_PlayerCreation_Occupation>(creation, "_occupationToggles", 5, (o, i) => Toggle(o, 1, () => o.SelectOccupation(UIToggle.current.value)));
+        foreach (var o in Children<Panel_PlayerCreation_Occupation>(creation, "_occupationToggles", 5, (o, i) => Toggle(o, 1, () => o.SelectOccupation(UIToggle.current.value))))
+            o.transform.SetParent(page1, false);
+        // The buttons' own text lets a player see when each shows.
+        Filler.Set(creation, "_nextButton", Label(page1, "nextButton", "Next").gameObject);
+        Filler.Set(creation, "_submitButton", Label(page2, "submitButton", "Submit").gameObject);
         foreach (string pronoun in new[] { "He/Him", "She/Her", "They/Them" })
         {
             UILabel label = Label(page1, pronoun, pronoun);
@@ -200,7 +211,8 @@ public static class Scenes
             Toggle(label, 3, () => creation.SetBodyType(label.text, UIToggle.current.value));
         }
         Panel_PlayerCreation_Hairstyle hair = Filler.Prefab<Panel_PlayerCreation_Hairstyle>("hairstylePrefab");
-        Toggle(hair, 4, () => hair.SelectOption(UIToggle.current.value));
+        // Bound to the toggle's own option, as the binding of each clone points at that clone.
+        Toggle(hair, 4, () => UIToggle.current.GetComponent<Panel_PlayerCreation_Hairstyle>().SelectOption(UIToggle.current.value));
         Filler.Set(creation, "_hairstylePrefab", hair);
         Filler.Set(creation, "_bodyType1", Rig("bodyType1"));
         Filler.Set(creation, "_bodyType2", Rig("bodyType2"));
@@ -208,10 +220,32 @@ public static class Scenes
             Filler.Set(Filler.Child<Panel_PlayerCreation_ColorButton>(page2, "ColorButton_" + kind), "_colorSelecting", kind);
         Panel_PlayerCreation_ColorPicker picker = Filler.Child<Panel_PlayerCreation_ColorPicker>(creation.transform, "ColorPicker", false);
         Children<Panel_PlayerCreation_ColorPicker_ColorOption>(picker, "_colorOptions", 6);
-        Filler.Set(picker, "_colorIndicator", Filler.Child<ColorIndicator>(picker.transform, "ColorIndicator"));
-        Filler.Child<ColorHuePicker>(picker.transform, "HuePicker");
+        // The hue picker and the indicator share a parent of their own, which their messages go through.
+        Transform custom = Filler.Child<Transform>(picker.transform, "CustomColor");
+        Filler.Set(picker, "_colorIndicator", Filler.Child<ColorIndicator>(custom, "ColorIndicator"));
+        Filler.Child<ColorHuePicker>(custom, "HuePicker");
         Filler.Set(creation, "_colorPicker", picker);
+        picker.gameObject.SetActive(false);
         Filler.Fill(creation);
+
+        // The logos start transparent for the intro to fade in; each shows its name.
+        Panel_Intro intro = Filler.Child<Panel_Intro>(start.transform, "Intro");
+        Filler.Set(start, "_introPanel", intro);
+        foreach (string logo in new[] { "_fenveRexSprite", "_nsfSprite" })
+        {
+            UI2DSprite sprite = (UI2DSprite)Filler.Get(intro, logo);
+            sprite.alpha = 0;
+            Label(sprite.transform, "logo", logo.Substring(1, logo.Length - 7) + " logo");
+        }
+
+        Panel_Tutorial_Select tutorial = Filler.Child<Panel_Tutorial_Select>(start.transform, "TutorialSelect");
+        Filler.Set(start, "_tutorialSelectPanel", tutorial);
+        Label(tutorial.transform, "playButton", "Play tutorial");
+        Label(tutorial.transform, "skipButton", "Skip tutorial");
+
+        Panel_Options options = Filler.Child<Panel_Options>(start.transform, "Options");
+        Filler.Set(start, "_optionsPanel", options);
+        FullScreenToggle(options);
 
         Panel_TeamSelect team = Filler.Child<Panel_TeamSelect>(start.transform, "TeamSelect", false);
         Filler.Set(start, "_teamSelectPanel", team);

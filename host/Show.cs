@@ -1,5 +1,6 @@
 // The `show` command: the screen as text, what a player sees of it. Scene and stage, the open
-// panels, every visible label, characters, placeables, the dig site's marked stacks and the camera.
+// panels, every visible label, the player-creation preview and colour swatches, the toggles that are
+// on, characters, placeables, the dig site's marked stacks and the camera.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -19,6 +20,11 @@ public static class Show
         return tile == null ? "-" : tile.tPos.x + "," + tile.tPos.y;
     }
 
+    private static string Hex(Color c)
+    {
+        return string.Concat(new[] { c.r, c.g, c.b, c.a }.Select(v => ((int)System.Math.Round(v * 255)).ToString("X2")));
+    }
+
     public static string Screen()
     {
         var s = new StringBuilder();
@@ -30,9 +36,19 @@ public static class Show
             string type = panel.GetType().Name;
             if ((type.StartsWith("Panel_") || type.StartsWith("Popup_")) && !type.Substring(6).Contains("_") && Visible(panel))
                 s.AppendLine("panel: " + type);
+            // the player-creation preview: the body shown and its hair
+            if (panel is Panel_PlayerCreation && Visible(panel))
+                foreach (SpriteRenderer hair in new[] { "_hairBody1", "_hairBody2" }.Select(f => (SpriteRenderer)Filler.Get(panel, f)))
+                    if (hair != null && hair.enabled && Visible(hair)) s.AppendLine("preview: " + hair.transform.parent.parent.name + " hair " + hair.sprite?.name + " " + Hex(hair.color));
         }
         foreach (UILabel label in Engine.objects.SelectMany(g => g.GetComponents<UILabel>()))
             if (!string.IsNullOrEmpty(label.text) && Visible(label)) s.AppendLine("label " + label.name + ": " + label.text.Replace("\n", " / "));
+        foreach (MonoBehaviour m in Engine.objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(Visible))
+        {
+            if (m is Panel_PlayerCreation_ColorButton || m is Panel_PlayerCreation_ColorPicker_ColorOption)
+                s.AppendLine("colour " + m.name + ": " + Hex(((UI2DSprite)Filler.Get(m, "_sprite")).color));
+            else if (m is UIToggle toggle && toggle.value) s.AppendLine("on: " + m.name);
+        }
         GameManager gm = GameManager.instance;
         if (gm != null && gm.charactersInScene != null)
         {

@@ -26,5 +26,6 @@ public class Panel_PlayerCreation_ColorPicker : MonoBehaviour
                 _colorOptions[i].gameObject.SetActive(false);
             }
         }
+        _colorIndicator.SetColorIndicator();
     }
 }
