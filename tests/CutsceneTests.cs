@@ -1,0 +1,207 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Dialogue and cutscenes (DESIGN 8, jobs 13, 14, 15 and 17): the dialogue box, the dig-site
+/// tutorial, the office intro and tutorial, the post-dig scenes and DebugManager.LoadCutscene.
+/// </summary>
+public class CutsceneTests
+{
+    /// <summary>A new player Ann Lee of the given occupation toggle (1 Paleontologist, 3 Paleobotanist, 5 Geologist) with a team of the other two specimen types, submitted.</summary>
+    private static string[] NewTeam(int occupation)
+    {
+        string[] team = occupation switch
+        {
+            1 => new[] { "2", "2", "1", "4", "3", "3" },
+            3 => new[] { "1", "2", "2", "4", "3", "3" },
+            _ => new[] { "3", "2", "1", "1", "3", "2" },
+        };
+        return new[]
+        {
+            "wait 2", "press Panel_Title.BeginGame", "wait 1",
+            "press Panel_PlayerCreation.SetName Ann Lee", "press Panel_PlayerCreation.SetPronoun She/Her true",
+            "toggle Panel_PlayerCreation_Occupation@" + occupation + " on", "press Panel_PlayerCreation.NextPage", "wait 1",
+            "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
+            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2", "press Panel_PlayerCreation.SetColor",
+            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3", "press Panel_PlayerCreation.SetColor",
+            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1", "press Panel_PlayerCreation.SetColor",
+            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @4", "press Panel_PlayerCreation.SetColor",
+            "press Panel_PlayerCreation.Submit", "wait 2",
+            "toggle Panel_TeamSelect_Occupation_Select@" + team[0] + " on", "wait 1",
+            "dragdrop Panel_TeamSelect_Option@" + team[1] + " Panel_TeamSelect_SelectedArea@" + team[2],
+            "toggle Panel_TeamSelect_Occupation_Select@" + team[3] + " on", "wait 1",
+            "dragdrop Panel_TeamSelect_Option@" + team[4] + " Panel_TeamSelect_SelectedArea@" + team[5], "wait 1",
+            "press Panel_TeamSelect.SubmitMembers", "wait 4",
+        };
+    }
+
+    /// <summary>A saved Paleontologist with a team, back at the title in a new run.</summary>
+    private static readonly Lazy<string> _saved = new Lazy<string>(() =>
+    {
+        string save = Play.NewSave();
+        Play.Run(save, NewTeam(1));
+        return save;
+    });
+
+    private static string FromSave(params string[] commands)
+    {
+        string save = Play.NewSave();
+        foreach (string file in Directory.GetFiles(_saved.Value)) File.Copy(file, Path.Combine(save, Path.GetFileName(file)));
+        return Play.Run(save, new[] { "wait 2" }.Concat(commands).ToArray());
+    }
+
+    private static string[] Screens(string output)
+    {
+        return output.Split("scene: ").Skip(1).Select(s => "scene: " + s).ToArray();
+    }
+
+    /// <summary>n presses of Space, each followed by the wait a line takes to type.</summary>
+    private static string[] Spaces(int n, string wait = "wait 2.5")
+    {
+        return Enumerable.Repeat(new[] { "key Space", wait }, n).SelectMany(x => x).ToArray();
+    }
+
+    /// <summary>The dig-site tutorial's opening dialogue up to the MoveCamera task (choice "Not yet.").</summary>
+    private static readonly string[] _opening = new[] { "wait 9.5" }.Concat(Spaces(1))
+        .Concat(new[] { "press UI_Dialogue_Choice.SubmitChoice @1", "wait 2.5" }).Concat(Spaces(4)).ToArray();
+
+    [Fact]
+    public void DialogueBoxTypesContinuesBranchesFillsAndCloses()
+    {
+        string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(1).Concat(new[]
+        {
+            "wait 5.2", "show", "key Space", "show", "wait 2", "show", "key Space", "wait 2.5", "show",
+            "press UI_Dialogue_Choice.SubmitChoice @2", "wait 2", "show", "key Space", "wait 2", "show",
+        }).Concat(Spaces(3)).Concat(new[] { "show" }).ToArray()));
+        string first = "label dialogueLabel: Welcome to the training ground, Ann. I'll be your advisor on this first dig.";
+        // typed letter by letter; Space before the end of the line does not continue
+        Assert.Contains("label dialogueLabel: Welcome to", s[^7]);
+        Assert.DoesNotContain(first, s[^7]);
+        Assert.Contains("label nameLabel: Advisor", s[^7]);
+        Assert.Contains("portrait: bodyType2Head, hair_0", s[^7]);
+        Assert.DoesNotContain(first, s[^6]);
+        Assert.Contains(first, s[^5]);
+        // the two-choice phase, then the chosen branch
+        Assert.Contains("label dialogueLabel: Have you worked at a dig site before?", s[^4]);
+        Assert.Contains("label choiceLabel: Not yet.", s[^4]);
+        Assert.Contains("label choiceLabel: A little.", s[^4]);
+        Assert.Contains("label dialogueLabel: Good. A quick refresher never hurts.", s[^3]);
+        Assert.DoesNotContain("choiceLabel", s[^3]);
+        // the player speaks with her own portrait; placeholders filled
+        Assert.Contains("label nameLabel: Ann Lee", s[^2]);
+        Assert.Contains("label dialogueLabel: As a paleontologist, I'm here to find animal fossils.", s[^2]);
+        Assert.Contains("portrait: bodyType1Head, hair_", s[^2]);
+        // the box closes at the end and the first task's tooltip opens
+        Assert.DoesNotContain("First, take a look around the site.", s[^1]);
+        Assert.DoesNotContain("portrait:", s[^1]);
+        Assert.Contains("label dialogueLabel: Drag the view or use W A S D to look around the dig site.", s[^1]);
+    }
+
+    /// <summary>
+    /// The order of the tutorial's first dig follows the player's occupation, and the dialogue
+    /// names the player's occupation, find type and the member of each specimen type.
+    /// </summary>
+    [Theory]
+    [InlineData(1, "paleontologist", "animal", "Bram Grant handles plants, Ann Lee animals and Amir Grant rocks", "until an animal fossil shows.")]
+    [InlineData(3, "paleobotanist", "plant", "Ann Lee handles plants, Dario Ito animals and Amir Grant rocks", "until a plant fossil shows.")]
+    [InlineData(5, "geologist", "rock", "Fern Holm handles plants, Elif Janssen animals and Ann Lee rocks", "until a rock sample shows.")]
+    public void TutorialFirstDigAndPlaceholdersFollowTheOccupation(int occupation, string name, string type, string team, string firstDig)
+    {
+        string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(occupation).Concat(new[] { "wait 9.5", "key Space", "wait 2.5",
+            "press UI_Dialogue_Choice.SubmitChoice @1", "wait 2.5", "key Space", "wait 2.5", "show", "key Space", "wait 3", "show",
+            "key Space", "wait 2.5", "key Space", "wait 1", "key W", "wait 3", "show" }).ToArray()));
+        Assert.Contains("label dialogueLabel: As a " + name + ", I'm here to find " + type + " fossils.", s[0]);
+        Assert.Contains("label dialogueLabel: Right. " + team + ".", s[1]);
+        Assert.Contains("label dialogueLabel: Click a tile to walk there.", s[2]);
+        string walked = Screens(Play.Run(Play.NewSave(), NewTeam(occupation).Concat(_opening)
+            .Concat(new[] { "key W", "wait 3", "click tile 0 1", "wait 2", "show" }).ToArray()))[^1];
+        Assert.Contains(firstDig, walked);
+    }
+
+    [Fact]
+    public void OfficeIntroHandsOnToTheTutorialWhosePickedSiteLoads()
+    {
+        string[] s = Screens(FromSave(new[] { "press DebugManager.LoadCutscene Intro_Office", "wait 6", "show" }.Concat(Spaces(2, "wait 3")).Concat(new[] { "show" })
+            .Concat(Spaces(4, "wait 3")).Concat(new[] { "wait 1", "show" }).Concat(Spaces(3, "wait 3")).Concat(new[] { "show",
+            "click object Placeable_Pegboard(Clone)", "wait 5", "show", "key Space", "wait 3", "key Space", "wait 2", "show",
+            "toggle Panel_LocationSelect_Location_Option on", "wait 1.5", "toggle Panel_LocationSelect_DigSite_Option on", "wait 1", "show",
+            "press Panel_LocationSelect.SubmitDigSite", "wait 5", "show" }).ToArray()));
+        Assert.Contains("scene: Intro_Office  stage: Cutscene", s[0]);
+        Assert.Contains("label dialogueLabel: This is our office, Ann Lee. It's where we make sense of our finds.", s[0]);
+        Assert.Contains("character: Advisor (Paleontologist) tile 4,3", s[0]);
+        // the dialogue's moves: the advisor to the table, the player along
+        Assert.Contains("character: Advisor (Paleontologist) tile 3,3", s[1]);
+        Assert.Contains("character: Ann Lee (Paleontologist) tile 2,4", s[1]);
+        Assert.Contains("scene: Tutorial_Office", s[2]);
+        Assert.Contains("label dialogueLabel: Every expedition starts at the pegboard, Ann.", s[2]);
+        Assert.Contains("label dialogueLabel: Walk to the pegboard and look at the map.", s[3]);
+        Assert.Contains("character: Advisor (Paleontologist) tile 3,1", s[3]);
+        Assert.Contains("panel: Panel_LocationSelect", s[4]);
+        Assert.Contains("character: Ann Lee (Paleontologist) tile 4,1", s[4]);
+        Assert.Contains("label dialogueLabel: Each flag is a location from this period.", s[4]);
+        Assert.Contains("label dialogueLabel: Pick a location, then one of its dig sites.", s[5]);
+        Assert.DoesNotContain("Pick a location, then", s[6]);
+        Assert.Contains("scene: DigSite  stage: MainGameplay", s[7]);
+        Assert.Contains("label digSiteTitle: Dig Site: Red Gully", s[7]);
+        Assert.Contains("character: Amir Grant (Geochemist) tile 2,0", s[7]);
+        Assert.DoesNotContain("Advisor", s[7]);
+    }
+
+    [Fact]
+    public void PostDigShowsRecordTimelineAndLandscapeThenOpensTheNextPeriod()
+    {
+        string[] s = Screens(FromSave(new[] { "press DebugManager.LoadCutscene PostDig_Office", "wait 6", "show" }
+            .Concat(Spaces(2)).Concat(new[] { "show" }).Concat(Spaces(2)).Concat(new[] { "show" })
+            .Concat(Spaces(3)).Concat(new[] { "show" }).Concat(Spaces(1)).Concat(new[] { "show" }).Concat(Spaces(3))
+            .Concat(new[] { "wait 6", "click object Placeable_Pegboard(Clone)", "wait 5", "show" }).ToArray()));
+        Assert.Contains("scene: PostDig_Office  stage: Cutscene", s[0]);
+        Assert.Contains("label dialogueLabel: Welcome back, Ann. Let's see what the Middle Permian gave us.", s[0]);
+        Assert.Contains("panel: Panel_FossilRecord", s[1]);
+        Assert.Contains("highlight: MiddlePermian", s[1]);
+        Assert.Contains("character: Advisor (Paleontologist) tile 1,4", s[1]);
+        Assert.Contains("panel: Panel_FossilTimeline", s[2]);
+        Assert.Contains("label dialogueLabel: Sorted by their last period", s[2]);
+        Assert.Contains("panel: Panel_Landscapes", s[3]);
+        Assert.Contains("landscape MiddlePermian: layers 0", s[3]);
+        Assert.DoesNotContain("layers 0 1", s[3]);
+        Assert.Contains("landscape MiddlePermian: layers 0 1", s[4]);
+        Assert.Contains("scene: Office  stage: MainGameplay", s[5]);
+        Assert.Contains("flag: locationOptions2", s[5]);
+        Assert.DoesNotContain("flag: locationOptions0", s[5]);
+    }
+
+    [Fact]
+    public void DebugManagerLoadsTheNamedCutsceneWhichResumesAfterARestart()
+    {
+        string save = Play.NewSave();
+        foreach (string file in Directory.GetFiles(_saved.Value)) File.Copy(file, Path.Combine(save, Path.GetFileName(file)));
+        string loaded = Play.LastScreen(Play.Run(save, "wait 2", "press DebugManager.LoadCutscene Tutorial_Office", "wait 7", "show"));
+        Assert.Contains("scene: Tutorial_Office  stage: Cutscene", loaded);
+        Assert.Contains("label dialogueLabel: Every expedition starts at the pegboard, Ann.", loaded);
+        Assert.Contains("character: Advisor (Paleontologist) tile 0,1", loaded);
+        string resumed = Play.LastScreen(Play.Run(save, "wait 2", "press Panel_Title.BeginGame", "wait 7", "show"));
+        Assert.Contains("scene: Tutorial_Office  stage: Cutscene", resumed);
+    }
+
+    /// <summary>Each post-dig scene plays the period reached and its End advances it, up to Complete, where every location is offered.</summary>
+    [Fact]
+    public void PostDigScenesFollowThePeriodWhichAdvancesToComplete()
+    {
+        string[] PostDig(int lines) => new[] { "press DebugManager.LoadCutscene PostDig_Office", "wait 6", "show" }.Concat(Spaces(2))
+            .Concat(new[] { "show" }).Concat(Spaces(lines - 2)).Concat(new[] { "wait 6" }).ToArray();
+        string[] s = Screens(FromSave(PostDig(11).Concat(PostDig(10)).Concat(PostDig(10)).Concat(PostDig(10))
+            .Concat(new[] { "click object Placeable_Pegboard(Clone)", "wait 5", "show" }).ToArray()));
+        Assert.Contains("Let's see what the Middle Permian gave us.", s[0]);
+        Assert.Contains("The Late Permian is where things change.", s[2]);
+        Assert.Contains("The Early Triassic was a hard time to be alive.", s[4]);
+        Assert.Contains("That's the Middle Triassic done, Ann Lee.", s[6]);
+        // the record lights the period reached, and only that one
+        string[] periods = { "MiddlePermian", "LatePermian", "EarlyTriassic", "MiddleTriassic" };
+        for (int i = 0; i < 4; i++)
+            Assert.Equal(new[] { "highlight: " + periods[i] }, s[2 * i + 1].Split('\n').Where(l => l.StartsWith("highlight")).ToArray());
+        Assert.Contains("scene: Office", s[8]);
+        for (int i = 0; i < 8; i++) Assert.Contains("flag: locationOptions" + i, s[8]);
+    }
+}
