@@ -165,6 +165,8 @@ public class GameHost
         Component surface = Find(Spec(words, ref i));
         UIDragDropItem drag = item.GetComponent<UIDragDropItem>();
         if (drag == null) throw new ArgumentException("no drag item on " + item.name);
+        Collider2D col = item.GetComponent<Collider2D>();
+        if (col != null && !col.enabled) throw new ArgumentException(item.name + " cannot be picked up");
         drag.StartDragging();
         Frames(1);
         drag.StopDragging(surface.gameObject);
@@ -180,7 +182,7 @@ public class GameHost
                 Tile tile = WorldManager.instance.currentWorld.GetTileAt(new Vector2(float.Parse(words[1], inv), float.Parse(words[2], inv)));
                 if (tile == null) throw new ArgumentException("no tile there");
                 if (tile is Tile_Stack_DigSite stack) tile = stack.topTile;
-                return Camera.main.WorldToScreenPoint(Centre(tile.gameObject));
+                return Camera.main.WorldToScreenPoint(Visible(tile));
             case "object":
             case "ui":
                 string[] parts = words[1].Split('@');
@@ -192,6 +194,33 @@ public class GameHost
             default:
                 return new Vector3(float.Parse(words[0], inv), float.Parse(words[1], inv), 0);
         }
+    }
+
+    /// <summary>
+    /// The point of the tile's top face a player would click: its centre, or where a taller block
+    /// in front or a character covers that, the nearest point of the face that shows; the find
+    /// lying on it when it has one.
+    /// </summary>
+    private static Vector3 Visible(Tile tile)
+    {
+        Collider2D col = tile.col;
+        Vector3 centre = tile.transform.TransformPoint(col.offset);
+        if (!col.enabled)
+        {
+            // a revealed find takes the clicks of the block it lies on
+            Placeable_Specimen find = UnityEngine.Object.FindObjectsOfType<Placeable_Specimen>().FirstOrDefault(f => f.revealed && f.col.enabled && f.attachedTile == tile);
+            return find != null ? Centre(find.gameObject) : centre;
+        }
+        Bounds b = col.bounds;
+        int mask = GameManager.instance.clickLayerMask;
+        for (int ring = 0; ring <= 8; ring++)
+            for (int i = -ring; i <= ring; i++)
+                foreach (Vector2 d in new[] { new Vector2(i, ring), new Vector2(i, -ring), new Vector2(ring, i), new Vector2(-ring, i) })
+                {
+                    Vector2 p = (Vector2)centre + new Vector2(d.x * b.extents.x, d.y * b.extents.y) / 9f;
+                    if (Physics2D.Raycast(p, Vector2.zero, Mathf.Infinity, mask).collider == col) return p;
+                }
+        return centre;
     }
 
     /// <summary>The centre of an object's collider, or its position.</summary>

@@ -235,7 +235,7 @@ public static class Scenes
     {
         Panel_LocationSelect select = Filler.Child<Panel_LocationSelect>(office.transform, "LocationSelect", false);
         Filler.Set(office, "_locationSelectPanel", select);
-        Children<Panel_LocationSelect_Location_Option>(select, "_locationOptions", 8);
+        Children<Panel_LocationSelect_Location_Option>(select, "_locationOptions", 8, (o, i) => Toggle(o, 6, o.SelectOption));
         Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 3);
         Filler.Fill(select);
 
@@ -262,6 +262,14 @@ public static class Scenes
         Panel_FossilRecord record = Filler.Child<Panel_FossilRecord>(parent, "FossilRecord", false);
         Children<Panel_FossilRecord_PeriodArea>(record, "_periodAreas", 4, (a, i) => Filler.Set(a, "_period", (Periods)i));
         Children<UI2DSprite>(record, "_fossilRecordHighlights", 4);
+        UIPanel notebook = Filler.Child<UIPanel>(record.transform, "notebookPanel");
+        Filler.Set(record, "_notebookPanel", notebook);
+        Filler.Set(record, "_notebook", Filler.Child<Popup_Recovery>(notebook.transform, "notebook"));
+        notebook.gameObject.SetActive(false);
+        Panel_FossilRecord_DragDrop find = Filler.Child<Panel_FossilRecord_DragDrop>(record.transform, "dragDropSpecimen");
+        find.gameObject.AddComponent<BoxCollider2D>();
+        find.gameObject.SetActive(false);
+        Filler.Set(record, "_dragDropSpecimen", find);
         Filler.Fill(record);
         return record;
     }
@@ -269,17 +277,42 @@ public static class Scenes
     private static void DigSitePanels(UI_DigSite dig)
     {
         Filler.Set(dig, "_fossilTimelinePanel", FossilRecord(dig.transform));
-        Children<UI_DigSite_CharacterSelect>(dig, "_characterSelect", 3);
+        // the HUD (ToggleHUD hides it under the panels): character cards, dig popups, progress
+        UIPanel overlay = Filler.Child<UIPanel>(dig.transform, "digOverlay");
+        Filler.Set(dig, "_digOverlay", overlay);
+        Transform cards = Filler.Child<Transform>(overlay.transform, "characterSelect");
+        Filler.Set(dig, "_characterSelectParent", cards.gameObject);
+        foreach (UI_DigSite_CharacterSelect c in Children<UI_DigSite_CharacterSelect>(dig, "_characterSelect", 3, (c, i) => Toggle(c, 7, () => c.SelectCharacter(UIToggle.current.value))))
+            c.transform.SetParent(cards, false);
+        Filler.Set(dig, "_digPopup", Filler.Child<Popup_Dig>(overlay.transform, "digPopup").transform);
+        Transform cancel = Filler.Child<Popup_Dig>(overlay.transform, "cancelPopup").transform;
+        cancel.localScale = Vector3.zero;
+        cancel.gameObject.SetActive(false);
+        Filler.Set(dig, "_cancelPopup", cancel);
+        Panel_Dig_Progress progress = Filler.Child<Panel_Dig_Progress>(overlay.transform, "digProgress");
+        foreach (string bar in new[] { "_faunaProgress", "_floraProgress", "_mineralProgress" })
+            ((UI2DSprite)Filler.Get(Filler.Get(progress, bar), "_fillBar")).fillAmount = 0;
+        Filler.Set(dig, "_digProgress", progress);
+        Filler.Set(dig, "_endDigButton", Filler.Child<Transform>(overlay.transform, "endDigButton"));
+        Filler.Set(dig, "_remainingSpecimens", Filler.Child<UI2DSprite>(overlay.transform, "remainingSpecimens"));
         Panel_DigStart start = Filler.Child<Panel_DigStart>(dig.transform, "DigStart", false);
-        Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 2);
+        Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 3);
         Filler.Fill(start);
+        ((UILabel)Filler.Get(start, "_digSiteInfo")).text = "Era: [INSERT]";
         Filler.Set(dig, "_digStartPanel", start);
 
         Panel_Recovery recovery = Filler.Child<Panel_Recovery>(dig.transform, "Recovery");
         Filler.Set(dig, "_activityPanel", recovery);
+        Transform popup = ((Component)Filler.Get(recovery, "_popupRecovery")).transform;
+        popup.localScale = Vector3.zero;
+        popup.gameObject.SetActive(false);
+        ((Transform)Filler.Get(recovery, "_closeButton")).gameObject.SetActive(false);
         Panel_Recovery_Fauna fauna = (Panel_Recovery_Fauna)Filler.Get(recovery, "_faunaRecoveryPanel");
         List<string> animals = SpriteTypes("Animal");
         Filler.Set(fauna, "_fossilTypeSprites", Sprites("miniGame_fauna_", animals));
+        UI2DSprite bandage = (UI2DSprite)Filler.Get(fauna, "_bandagePrefab");
+        bandage.gameObject.AddComponent<BoxCollider2D>();
+        bandage.SetDimensions(100, 40);
         Filler.Set(fauna, "_fossilTypeTextures", animals.Select(a => new Texture2D(100, 100) { name = "miniGame_fauna_" + a }).ToList());
         Filler.Set(fauna, "_fossilTypeColliders", animals.Select(a =>
         {
@@ -287,8 +320,10 @@ public static class Scenes
             c.tag = "FaunaRecoveryCollider";
             Filler.Set(c, "_faunaType", a);
             PolygonCollider2D poly = c.gameObject.AddComponent<PolygonCollider2D>();
-            poly.points = new[] { new Vector2(-40, -30), new Vector2(40, -30), new Vector2(30, 30), new Vector2(-30, 30) };
+            // in sprite units (100 pixels each); UpdateSize scales them to the shown sprite
+            poly.points = new[] { new Vector2(-0.4f, -0.3f), new Vector2(0.4f, -0.3f), new Vector2(0.3f, 0.3f), new Vector2(-0.3f, 0.3f) };
             Filler.Set(c, "_col", poly);
+            c.gameObject.SetActive(false);
             return c;
         }).ToList());
         Filler.Set(recovery.GetComponentInChildren<Panel_Recovery_Flora>(true), "_floraSprites", Sprites("miniGame_plant_", SpriteTypes("Plant")));

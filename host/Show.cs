@@ -33,6 +33,8 @@ public static class Show
         }
         foreach (UILabel label in Engine.objects.SelectMany(g => g.GetComponents<UILabel>()))
             if (!string.IsNullOrEmpty(label.text) && Visible(label)) s.AppendLine("label " + label.name + ": " + label.text.Replace("\n", " / "));
+        foreach (UI2DSprite bar in Engine.objects.SelectMany(g => g.GetComponents<UI2DSprite>()))
+            if (bar.fillAmount > 0 && bar.fillAmount < 1 && Visible(bar)) s.AppendLine("fill " + bar.transform.parent.name + "/" + bar.name + ": " + bar.fillAmount.ToString("0.00"));
         GameManager gm = GameManager.instance;
         if (gm != null && gm.charactersInScene != null)
         {

@@ -1,14 +1,17 @@
 // Stand-in for NGUI's UIWidget: a rectangle of the UI (centred on its object) with colour, alpha,
 // draw depth and size in UI pixels. A BoxCollider2D on the same object follows its size, and
-// onChange is raised when its dimensions change or it is made pixel-perfect.
+// onChange is raised on the widget's next update after its dimensions changed or it was made
+// pixel-perfect (Panel_Recovery_Fauna sets what its handler reads after MakePixelPerfect).
 using UnityEngine;
 
 public class UIWidget : UIRect
 {
     public delegate void OnDimensionsChanged();
 
-    /// <summary>Raised after the width or height changes, and after MakePixelPerfect.</summary>
+    /// <summary>Raised on the update after the width or height changes, and after MakePixelPerfect.</summary>
     public OnDimensionsChanged onChange;
+
+    private bool _changed;
 
     [SerializeField] private Color _color = Color.white;
     [SerializeField] private int _depth = 0;
@@ -101,10 +104,16 @@ public class UIWidget : UIRect
         {
             box.size = new Vector2(_width, _height);
         }
-        if (onChange != null)
+        _changed = true;
+    }
+
+    private void Update()
+    {
+        if (_changed && onChange != null)
         {
             onChange();
         }
+        _changed = false;
     }
 
     private UIPanel FindPanel()
