@@ -213,14 +213,18 @@ public class GameHost
         }
         Bounds b = col.bounds;
         int mask = GameManager.instance.clickLayerMask;
-        for (int ring = 0; ring <= 8; ring++)
-            for (int i = -ring; i <= ring; i++)
-                foreach (Vector2 d in new[] { new Vector2(i, ring), new Vector2(i, -ring), new Vector2(ring, i), new Vector2(-ring, i) })
-                {
-                    Vector2 p = (Vector2)centre + new Vector2(d.x * b.extents.x, d.y * b.extents.y) / 9f;
-                    if (Physics2D.Raycast(p, Vector2.zero, Mathf.Infinity, mask).collider == col) return p;
-                }
-        return centre;
+        if (Physics2D.Raycast(centre, Vector2.zero, Mathf.Infinity, mask).collider == col) return centre;
+        var shown = new List<Vector2>();
+        for (int i = -8; i <= 8; i++)
+            for (int j = -8; j <= 8; j++)
+            {
+                Vector2 p = (Vector2)centre + new Vector2(i * b.extents.x, j * b.extents.y) / 9f;
+                if (Physics2D.Raycast(p, Vector2.zero, Mathf.Infinity, mask).collider == col) shown.Add(p);
+            }
+        if (shown.Count == 0) return centre;
+        // the shown point nearest the middle of the shown part, away from its edges
+        Vector2 middle = shown.Aggregate(Vector2.zero, (sum, p) => sum + p) / shown.Count;
+        return shown.OrderBy(p => Vector2.Distance(p, middle)).First();
     }
 
     /// <summary>The centre of an object's collider, or its position.</summary>

@@ -284,8 +284,13 @@ public static class Scenes
         Filler.Set(dig, "_characterSelectParent", cards.gameObject);
         foreach (UI_DigSite_CharacterSelect c in Children<UI_DigSite_CharacterSelect>(dig, "_characterSelect", 3, (c, i) => Toggle(c, 7, () => c.SelectCharacter(UIToggle.current.value))))
             c.transform.SetParent(cards, false);
-        Filler.Set(dig, "_digPopup", Filler.Child<Popup_Dig>(overlay.transform, "digPopup").transform);
-        Transform cancel = Filler.Child<Popup_Dig>(overlay.transform, "cancelPopup").transform;
+        // one Popup_Dig that the dig and cancel buttons call, so its coroutine outlives the popups
+        overlay.gameObject.AddComponent<Popup_Dig>();
+        Transform digPopup = Filler.Child<Transform>(overlay.transform, "digPopup");
+        Label(digPopup, "digLabel", "Dig");
+        Filler.Set(dig, "_digPopup", digPopup);
+        Transform cancel = Filler.Child<Transform>(overlay.transform, "cancelPopup");
+        Label(cancel, "cancelLabel", "Cancel");
         cancel.localScale = Vector3.zero;
         cancel.gameObject.SetActive(false);
         Filler.Set(dig, "_cancelPopup", cancel);
@@ -293,7 +298,9 @@ public static class Scenes
         foreach (string bar in new[] { "_faunaProgress", "_floraProgress", "_mineralProgress" })
             ((UI2DSprite)Filler.Get(Filler.Get(progress, bar), "_fillBar")).fillAmount = 0;
         Filler.Set(dig, "_digProgress", progress);
-        Filler.Set(dig, "_endDigButton", Filler.Child<Transform>(overlay.transform, "endDigButton"));
+        Transform endDig = Filler.Child<Transform>(overlay.transform, "endDigButton");
+        Label(endDig, "endDigLabel", "End Dig");
+        Filler.Set(dig, "_endDigButton", endDig);
         Filler.Set(dig, "_remainingSpecimens", Filler.Child<UI2DSprite>(overlay.transform, "remainingSpecimens"));
         Panel_DigStart start = Filler.Child<Panel_DigStart>(dig.transform, "DigStart", false);
         Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 3);
@@ -327,7 +334,9 @@ public static class Scenes
             return c;
         }).ToList());
         Filler.Set(recovery.GetComponentInChildren<Panel_Recovery_Flora>(true), "_floraSprites", Sprites("miniGame_plant_", SpriteTypes("Plant")));
-        Filler.Set(recovery.GetComponentInChildren<Panel_Recovery_Mineral>(true), "_mineralSprites", Sprites("miniGame_rock_left_", SpriteTypes("Rock")));
+        Panel_Recovery_Mineral mineral = recovery.GetComponentInChildren<Panel_Recovery_Mineral>(true);
+        Filler.Set(mineral, "_mineralSprites", Sprites("miniGame_rock_left_", SpriteTypes("Rock")));
+        ((BoxCollider2D)Filler.Get(mineral, "_mineralCollider")).size = new Vector2(200, 200);
     }
 
     #endregion
