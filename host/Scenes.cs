@@ -69,9 +69,9 @@ public static class Scenes
         return label;
     }
 
-    private static T[] Children<T>(Component owner, string field, int count, Action<T, int> set = null) where T : Component
+    private static T[] Children<T>(Component owner, string field, int count, Action<T, int> set = null, Transform parent = null) where T : Component
     {
-        T[] items = Enumerable.Range(0, count).Select(i => Filler.Child<T>(owner.transform, field.TrimStart('_') + i)).ToArray();
+        T[] items = Enumerable.Range(0, count).Select(i => Filler.Child<T>(parent ?? owner.transform, field.TrimStart('_') + i)).ToArray();
         if (set != null) for (int i = 0; i < count; i++) set(items[i], i);
         Filler.Set(owner, field, items);
         return items;
@@ -163,6 +163,7 @@ public static class Scenes
         office.gameObject.AddComponent<UIPanel>();
         OfficePanels(office);
         Filler.Fill(office);
+        FullScreenToggle(office.optionsPanel);
 
         UI_DigSite dig = Filler.Child<UI_DigSite>(rootObject.transform, "UI_DigSite", false);
         dig.gameObject.AddComponent<UIPanel>();
@@ -180,6 +181,12 @@ public static class Scenes
         return root;
     }
 
+    /// <summary>The options' full-screen checkbox tells the panel its value when it changes.</summary>
+    private static void FullScreenToggle(Panel_Options options)
+    {
+        Toggle((UIToggle)Filler.Get(options, "_fullscreenToggle"), 0, () => options.ChooseFullScreen(UIToggle.current.value));
+    }
+
     private static void StartPanels(UI_Start start)
     {
         Panel_PlayerCreation creation = Filler.Child<Panel_PlayerCreation>(start.transform, "PlayerCreation", false);
@@ -188,7 +195,11 @@ public static class Scenes
         Transform page2 = Filler.Child<UIWidget>(creation.transform, "Page2").transform;
         Filler.Set(creation, "_playerCreationPanel1", page1.GetComponent<UIWidget>());
         Filler.Set(creation, "_playerCreationPanel2", page2.GetComponent<UIWidget>());
-        Children<Panel_PlayerCreation_Occupation>(creation, "_occupationToggles", 5, (o, i) => Toggle(o, 1, () => o.SelectOccupation(UIToggle.current.value)));
+        foreach (var o in Children<Panel_PlayerCreation_Occupation>(creation, "_occupationToggles", 5, (o, i) => Toggle(o, 1, () => o.SelectOccupation(UIToggle.current.value))))
+            o.transform.SetParent(page1, false);
+        // The buttons' own text lets a player see when each shows.
+        Filler.Set(creation, "_nextButton", Label(page1, "nextButton", "Next").gameObject);
+        Filler.Set(creation, "_submitButton", Label(page2, "submitButton", "Submit").gameObject);
         foreach (string pronoun in new[] { "He/Him", "She/Her", "They/Them" })
         {
             UILabel label = Label(page1, pronoun, pronoun);
@@ -200,7 +211,8 @@ public static class Scenes
             Toggle(label, 3, () => creation.SetBodyType(label.text, UIToggle.current.value));
         }
         Panel_PlayerCreation_Hairstyle hair = Filler.Prefab<Panel_PlayerCreation_Hairstyle>("hairstylePrefab");
-        Toggle(hair, 4, () => hair.SelectOption(UIToggle.current.value));
+        // Bound to the toggle's own option, as the binding of each clone points at that clone.
+        Toggle(hair, 4, () => UIToggle.current.GetComponent<Panel_PlayerCreation_Hairstyle>().SelectOption(UIToggle.current.value));
         Filler.Set(creation, "_hairstylePrefab", hair);
         Filler.Set(creation, "_bodyType1", Rig("bodyType1"));
         Filler.Set(creation, "_bodyType2", Rig("bodyType2"));
@@ -208,10 +220,32 @@ public static class Scenes
             Filler.Set(Filler.Child<Panel_PlayerCreation_ColorButton>(page2, "ColorButton_" + kind), "_colorSelecting", kind);
         Panel_PlayerCreation_ColorPicker picker = Filler.Child<Panel_PlayerCreation_ColorPicker>(creation.transform, "ColorPicker", false);
         Children<Panel_PlayerCreation_ColorPicker_ColorOption>(picker, "_colorOptions", 6);
-        Filler.Set(picker, "_colorIndicator", Filler.Child<ColorIndicator>(picker.transform, "ColorIndicator"));
-        Filler.Child<ColorHuePicker>(picker.transform, "HuePicker");
+        // The hue picker and the indicator share a parent of their own, which their messages go through.
+        Transform custom = Filler.Child<Transform>(picker.transform, "CustomColor");
+        Filler.Set(picker, "_colorIndicator", Filler.Child<ColorIndicator>(custom, "ColorIndicator"));
+        Filler.Child<ColorHuePicker>(custom, "HuePicker");
         Filler.Set(creation, "_colorPicker", picker);
+        picker.gameObject.SetActive(false);
         Filler.Fill(creation);
+
+        // The logos start transparent for the intro to fade in; each shows its name.
+        Panel_Intro intro = Filler.Child<Panel_Intro>(start.transform, "Intro");
+        Filler.Set(start, "_introPanel", intro);
+        foreach (string logo in new[] { "_fenveRexSprite", "_nsfSprite" })
+        {
+            UI2DSprite sprite = (UI2DSprite)Filler.Get(intro, logo);
+            sprite.alpha = 0;
+            Label(sprite.transform, "logo", logo.Substring(1, logo.Length - 7) + " logo");
+        }
+
+        Panel_Tutorial_Select tutorial = Filler.Child<Panel_Tutorial_Select>(start.transform, "TutorialSelect");
+        Filler.Set(start, "_tutorialSelectPanel", tutorial);
+        Label(tutorial.transform, "playButton", "Play tutorial");
+        Label(tutorial.transform, "skipButton", "Skip tutorial");
+
+        Panel_Options options = Filler.Child<Panel_Options>(start.transform, "Options");
+        Filler.Set(start, "_optionsPanel", options);
+        FullScreenToggle(options);
 
         Panel_TeamSelect team = Filler.Child<Panel_TeamSelect>(start.transform, "TeamSelect", false);
         Filler.Set(start, "_teamSelectPanel", team);
@@ -235,42 +269,81 @@ public static class Scenes
     {
         Panel_LocationSelect select = Filler.Child<Panel_LocationSelect>(office.transform, "LocationSelect", false);
         Filler.Set(office, "_locationSelectPanel", select);
+        // The flags and the site cards are toggle groups; a flag's toggle selects its location.
         Children<Panel_LocationSelect_Location_Option>(select, "_locationOptions", 8, (o, i) => Toggle(o, 6, o.SelectOption));
-        Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 3);
+        Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 3, (o, i) => o.uiToggle.group = 7);
         Filler.Fill(select);
 
         Panel_FossilTimeline timeline = Filler.Child<Panel_FossilTimeline>(office.transform, "FossilTimeline", false);
         Filler.Set(office, "_fossilTimelinePanel", timeline);
         Children<BoxCollider2D>(timeline, "_scrollCols", 2);
         Filler.Fill(timeline);
+        Hidden(timeline.popupRecovery.panel);
 
         Filler.Set(office, "_fossilRecordPanel", FossilRecord(office.transform));
 
         Panel_Landscapes landscapes = Filler.Child<Panel_Landscapes>(office.transform, "Landscapes", false);
         Filler.Set(office, "_landscapesPanel", landscapes);
+        UICenterOnChild carousel = ScrollContent(landscapes, "_centerOn");
         Children<Panel_Landscapes_Landscape>(landscapes, "_landscapes", 4, (l, i) =>
         {
             Filler.Set(l, "_period", (Periods)i);
+            l.transform.localPosition = new Vector3(i * 1000, 0, 0);
             Children<UITexture>(l, "_landscapeLayers", 3);
             Children<Transform>(l, "_infoPoints", 3);
-        });
+        }, carousel.transform);
         Filler.Fill(landscapes);
+    }
+
+    /// <summary>
+    /// A clipped scroll view of one 800 by 600 page under owner, and its content that centres a
+    /// child (owner's field and, when given, a second field name the same component).
+    /// </summary>
+    private static UICenterOnChild ScrollContent(Component owner, string field, string field2 = null)
+    {
+        UIPanel view = Filler.Child<UIPanel>(owner.transform, "ScrollView");
+        view.baseClipRegion = new Vector4(0, 0, 800, 600);
+        UIScrollView scroll = view.gameObject.AddComponent<UIScrollView>();
+        UICenterOnChild content = Filler.Child<UICenterOnChild>(view.transform, "Content");
+        Filler.Set(owner, field, content);
+        if (field2 != null) Filler.Set(owner, field2, content);
+        if (owner is Panel_FossilRecord) Filler.Set(owner, "_scrollView", scroll);
+        return content;
+    }
+
+    /// <summary>A popup panel that starts closed: inactive and faded out.</summary>
+    private static void Hidden(UIPanel panel)
+    {
+        panel.alpha = 0;
+        panel.gameObject.SetActive(false);
     }
 
     private static Panel_FossilRecord FossilRecord(Transform parent)
     {
         Panel_FossilRecord record = Filler.Child<Panel_FossilRecord>(parent, "FossilRecord", false);
-        Children<Panel_FossilRecord_PeriodArea>(record, "_periodAreas", 4, (a, i) => Filler.Set(a, "_period", (Periods)i));
-        Children<UI2DSprite>(record, "_fossilRecordHighlights", 4);
-        UIPanel notebook = Filler.Child<UIPanel>(record.transform, "notebookPanel");
-        Filler.Set(record, "_notebookPanel", notebook);
-        Filler.Set(record, "_notebook", Filler.Child<Popup_Recovery>(notebook.transform, "notebook"));
-        notebook.gameObject.SetActive(false);
+        // One page per period side by side; each lists its specimens in rows of four.
+        UICenterOnChild pages = ScrollContent(record, "_centerOnChild", "_centerOn");
+        Children<Panel_FossilRecord_PeriodArea>(record, "_periodAreas", 4, (a, i) =>
+        {
+            Filler.Set(a, "_period", (Periods)i);
+            a.transform.localPosition = new Vector3(i * 1000, 0, 0);
+            Panel_FossilRecord_Grid grid = (Panel_FossilRecord_Grid)Filler.Get(a, "_grid");
+            grid.maxPerLine = 4;
+            grid.cellWidth = 150;
+            grid.cellHeight = 100;
+            grid.transform.localPosition = new Vector3(-225, 150, 0);
+        }, pages.transform);
+        // The first period's page is the one shown, and lit, when the record opens.
+        Children<UI2DSprite>(record, "_fossilRecordHighlights", 4, (h, i) => h.alpha = i == 0 ? 0.5f : 0);
+        // The found specimen to drag (its collider lets it be picked up), shown once there is one.
         Panel_FossilRecord_DragDrop find = Filler.Child<Panel_FossilRecord_DragDrop>(record.transform, "dragDropSpecimen");
         find.gameObject.AddComponent<BoxCollider2D>();
         find.gameObject.SetActive(false);
         Filler.Set(record, "_dragDropSpecimen", find);
         Filler.Fill(record);
+        Popup_Recovery notebook = (Popup_Recovery)Filler.Get(record, "_notebook");
+        Filler.Set(record, "_notebookPanel", notebook.panel);
+        Hidden(notebook.panel);
         return record;
     }
 
