@@ -191,6 +191,32 @@ public class DigSiteTests
         Assert.Contains("tile 3,2 Move [active]", s[1]);
     }
 
+    /// <summary>Card N's character walks to stand, digs target alone, recovers its find and catalogs it in the Middle Permian.</summary>
+    private static string[] Find(int card, string stand, string target, params string[] activity)
+    {
+        return new[] { "toggle UI_DigSite_CharacterSelect@" + card + " on", "wait 1", "click tile " + stand, "wait 5", "press Popup_Dig.SetPlayerState",
+            "wait 1", "mouse down tile " + target, "mouse up tile " + target, "wait 6", "click tile " + target, "wait 3" }
+            .Concat(activity).Concat(new[] { "wait 5", "press Panel_Recovery.DisableRecovered", "wait 1",
+            "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@1", "wait 6" }).ToArray();
+    }
+
+    [Fact]
+    public void Expedition_EndsWhenEveryTypeMeetsItsRequirement()
+    {
+        // a player whose specimens are all complete: each distinct find counts 100, so the plant
+        // (100) and the rock (100) need one each and the animals (250) three
+        var rub = new[] { "mouse down 500 360" }.Concat(Enumerable.Range(0, 26).SelectMany(i => new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" }));
+        string[] bandage = Bandage.Where(c => c != "show").ToArray();
+        string[] s = Screens(Run(Save(t => t.Replace("\"completeness\":0", "\"completeness\":100")), new[] { "press Panel_DigStart.StartDig", "wait 1" },
+            Find(2, "2 2", "2 3", rub.Append("mouse up 500 360").ToArray()), Find(3, "1 4", "2 4", Enumerable.Repeat("click ui mineralCollider", 10).ToArray()),
+            Find(1, "3 2", "4 2", bandage), Find(1, "1 4", "1 5", bandage), new[] { "show" }, Find(1, "1 6", "2 6", bandage),
+            new[] { "show", "press Panel_DigComplete.EndDig", "wait 6", "show" }));
+        Assert.Contains("fill faunaProgress/fillBar: 0.80", s[0]);
+        Assert.DoesNotContain("Panel_DigComplete", s[0]);
+        Assert.Contains("panel: Panel_DigComplete", s[1]);
+        Assert.StartsWith("PostDig_Office  stage: Cutscene", s[2]);
+    }
+
     [Fact]
     public void AfterEveryPeriod_EndDigButton_ReturnsToOffice()
     {
