@@ -340,6 +340,11 @@ public static class Scenes
         }, pages.transform);
         // The first period's page is the one shown, and lit, when the record opens.
         Children<UI2DSprite>(record, "_fossilRecordHighlights", 4, (h, i) => h.alpha = i == 0 ? 0.5f : 0);
+        // The found specimen to drag (its collider lets it be picked up), shown once there is one.
+        Panel_FossilRecord_DragDrop find = Filler.Child<Panel_FossilRecord_DragDrop>(record.transform, "dragDropSpecimen");
+        find.gameObject.AddComponent<BoxCollider2D>();
+        find.gameObject.SetActive(false);
+        Filler.Set(record, "_dragDropSpecimen", find);
         Filler.Fill(record);
         Popup_Recovery notebook = (Popup_Recovery)Filler.Get(record, "_notebook");
         Filler.Set(record, "_notebookPanel", notebook.panel);
@@ -350,17 +355,49 @@ public static class Scenes
     private static void DigSitePanels(UI_DigSite dig)
     {
         Filler.Set(dig, "_fossilTimelinePanel", FossilRecord(dig.transform));
-        Children<UI_DigSite_CharacterSelect>(dig, "_characterSelect", 3);
+        // the HUD (ToggleHUD hides it under the panels): character cards, dig popups, progress
+        UIPanel overlay = Filler.Child<UIPanel>(dig.transform, "digOverlay");
+        Filler.Set(dig, "_digOverlay", overlay);
+        Transform cards = Filler.Child<Transform>(overlay.transform, "characterSelect");
+        Filler.Set(dig, "_characterSelectParent", cards.gameObject);
+        foreach (UI_DigSite_CharacterSelect c in Children<UI_DigSite_CharacterSelect>(dig, "_characterSelect", 3, (c, i) => Toggle(c, 7, () => c.SelectCharacter(UIToggle.current.value))))
+            c.transform.SetParent(cards, false);
+        // one Popup_Dig that the dig and cancel buttons call, so its coroutine outlives the popups
+        overlay.gameObject.AddComponent<Popup_Dig>();
+        Transform digPopup = Filler.Child<Transform>(overlay.transform, "digPopup");
+        Label(digPopup, "digLabel", "Dig");
+        Filler.Set(dig, "_digPopup", digPopup);
+        Transform cancel = Filler.Child<Transform>(overlay.transform, "cancelPopup");
+        Label(cancel, "cancelLabel", "Cancel");
+        cancel.localScale = Vector3.zero;
+        cancel.gameObject.SetActive(false);
+        Filler.Set(dig, "_cancelPopup", cancel);
+        Panel_Dig_Progress progress = Filler.Child<Panel_Dig_Progress>(overlay.transform, "digProgress");
+        foreach (string bar in new[] { "_faunaProgress", "_floraProgress", "_mineralProgress" })
+            ((UI2DSprite)Filler.Get(Filler.Get(progress, bar), "_fillBar")).fillAmount = 0;
+        Filler.Set(dig, "_digProgress", progress);
+        Transform endDig = Filler.Child<Transform>(overlay.transform, "endDigButton");
+        Label(endDig, "endDigLabel", "End Dig");
+        Filler.Set(dig, "_endDigButton", endDig);
+        Filler.Set(dig, "_remainingSpecimens", Filler.Child<UI2DSprite>(overlay.transform, "remainingSpecimens"));
         Panel_DigStart start = Filler.Child<Panel_DigStart>(dig.transform, "DigStart", false);
         Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 3);
         Filler.Fill(start);
+        ((UILabel)Filler.Get(start, "_digSiteInfo")).text = "Era: [INSERT]";
         Filler.Set(dig, "_digStartPanel", start);
 
         Panel_Recovery recovery = Filler.Child<Panel_Recovery>(dig.transform, "Recovery");
         Filler.Set(dig, "_activityPanel", recovery);
+        Transform popup = ((Component)Filler.Get(recovery, "_popupRecovery")).transform;
+        popup.localScale = Vector3.zero;
+        popup.gameObject.SetActive(false);
+        ((Transform)Filler.Get(recovery, "_closeButton")).gameObject.SetActive(false);
         Panel_Recovery_Fauna fauna = (Panel_Recovery_Fauna)Filler.Get(recovery, "_faunaRecoveryPanel");
         List<string> animals = SpriteTypes("Animal");
         Filler.Set(fauna, "_fossilTypeSprites", Sprites("miniGame_fauna_", animals));
+        UI2DSprite bandage = (UI2DSprite)Filler.Get(fauna, "_bandagePrefab");
+        bandage.gameObject.AddComponent<BoxCollider2D>();
+        bandage.SetDimensions(100, 40);
         Filler.Set(fauna, "_fossilTypeTextures", animals.Select(a => new Texture2D(100, 100) { name = "miniGame_fauna_" + a }).ToList());
         Filler.Set(fauna, "_fossilTypeColliders", animals.Select(a =>
         {
@@ -368,12 +405,16 @@ public static class Scenes
             c.tag = "FaunaRecoveryCollider";
             Filler.Set(c, "_faunaType", a);
             PolygonCollider2D poly = c.gameObject.AddComponent<PolygonCollider2D>();
-            poly.points = new[] { new Vector2(-40, -30), new Vector2(40, -30), new Vector2(30, 30), new Vector2(-30, 30) };
+            // in sprite units (100 pixels each); UpdateSize scales them to the shown sprite
+            poly.points = new[] { new Vector2(-0.4f, -0.3f), new Vector2(0.4f, -0.3f), new Vector2(0.3f, 0.3f), new Vector2(-0.3f, 0.3f) };
             Filler.Set(c, "_col", poly);
+            c.gameObject.SetActive(false);
             return c;
         }).ToList());
         Filler.Set(recovery.GetComponentInChildren<Panel_Recovery_Flora>(true), "_floraSprites", Sprites("miniGame_plant_", SpriteTypes("Plant")));
-        Filler.Set(recovery.GetComponentInChildren<Panel_Recovery_Mineral>(true), "_mineralSprites", Sprites("miniGame_rock_left_", SpriteTypes("Rock")));
+        Panel_Recovery_Mineral mineral = recovery.GetComponentInChildren<Panel_Recovery_Mineral>(true);
+        Filler.Set(mineral, "_mineralSprites", Sprites("miniGame_rock_left_", SpriteTypes("Rock")));
+        ((BoxCollider2D)Filler.Get(mineral, "_mineralCollider")).size = new Vector2(200, 200);
     }
 
     #endregion

@@ -80,6 +80,8 @@ public static class Show
         UI_Dialogue dialogue = UIManager.instance != null && UIManager.instance.overallUI != null ? UIManager.instance.overallUI.dialoguePanel : null;
         if (dialogue != null && ((Transform)Filler.Get(dialogue, "_dialogueBox")).localScale.x > 0 && Visible((UI2DSprite)Filler.Get(dialogue, "_bgSprite")))
             s.AppendLine("portrait: " + ((UI2DSprite)Filler.Get(dialogue, "_faceSprite")).sprite2D.name + ", " + ((UI2DSprite)Filler.Get(dialogue, "_hairSprite")).sprite2D.name);
+        foreach (UI2DSprite bar in Engine.objects.SelectMany(g => g.GetComponents<UI2DSprite>()))
+            if (bar.fillAmount > 0 && bar.fillAmount < 1 && Visible(bar)) s.AppendLine("fill " + bar.transform.parent.name + "/" + bar.name + ": " + bar.fillAmount.ToString("0.00"));
         Office(s);
         foreach (MonoBehaviour m in Engine.objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(Visible))
         {
