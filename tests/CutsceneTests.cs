@@ -204,4 +204,28 @@ public class CutsceneTests
         Assert.Contains("scene: Office", s[8]);
         for (int i = 0; i < 8; i++) Assert.Contains("flag: locationOptions" + i, s[8]);
     }
+
+    /// <summary>The dig-site tutorial's task chain for the first find (an animal for the Paleontologist), then the hand-over to the plant member.</summary>
+    [Fact]
+    public void DigSiteTutorialTasksLeadFromTheFirstFindToTheNextMember()
+    {
+        string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(1).Concat(_opening).Concat(new[] { "key W", "wait 3", "show",
+            "click tile 2 1", "wait 5", "show", "press Popup_Dig.SetPlayerState", "wait 1", "mouse down tile 2 2", "mouse up tile 2 2", "wait 11", "show" })
+            .Concat(Spaces(2)).Concat(new[] { "show", "click tile 2 2", "wait 3", "show",
+            "mouse down 640 335", "mouse move 710 335", "mouse up 710 335", "mouse down 640 365", "mouse move 710 365", "mouse up 710 365", "wait 2",
+            "press Panel_Recovery.DisableRecovered", "wait 1", "show", "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@3", "wait 8", "show" })
+            .Concat(Spaces(3)).Concat(new[] { "show" }).ToArray()));
+        Assert.Contains("label dialogueLabel: Click a tile to walk there.", s[^8]);
+        Assert.Contains("label dialogueLabel: Pick dig, then drag over the tiles to clear until an animal fossil shows.", s[^7]);
+        Assert.Contains("label dialogueLabel: Look at that, Ann Lee. Those are animal bones.", s[^6]);
+        Assert.Contains("find: Thrinaxodon (Animal) at 2,2", s[^6]);
+        Assert.Contains("label dialogueLabel: Click the revealed animal fossil to recover it.", s[^5]);
+        Assert.Contains("label dialogueLabel: Wrap the fossil in bandages to keep it safe.", s[^4]);
+        Assert.Contains("panel: Panel_Recovery", s[^4]);
+        Assert.Contains("label dialogueLabel: Drag the animal onto a period it lived in.", s[^3]);
+        Assert.Contains("panel: Panel_FossilRecord", s[^3]);
+        Assert.Contains("label dialogueLabel: Thrinaxodon is in the record. Well done.", s[^2]);
+        Assert.Contains("character: Bram Grant (Paleoecologist) tile 1,0 Move [active]", s[^1]);
+        Assert.Contains("label dialogueLabel: Walk next to a higher tile to start digging for plants.", s[^1]);
+    }
 }
