@@ -316,10 +316,10 @@ namespace UnityEngine
         Mouse0, Mouse1, Mouse2
     }
 
-    /// <summary>Pointer and keys as the host sets them; Down and Up compare with the frame before.</summary>
+    /// <summary>Pointer and keys as the host sets them; Down compares with the frame before.</summary>
     public static class Input
     {
-        private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _prev = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>(), _up = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>(), _prev = new HashSet<KeyCode>(), _down = new HashSet<KeyCode>();
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
@@ -330,19 +330,14 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             _down.Clear();
-            _up.Clear();
             foreach (KeyCode k in _held) if (!_prev.Contains(k)) _down.Add(k);
-            foreach (KeyCode k in _prev) if (!_held.Contains(k)) _up.Add(k);
             _prev.Clear();
             _prev.UnionWith(_held);
         }
 
         public static bool GetKey(KeyCode key) { return _prev.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return _down.Contains(KeyCode.Mouse0 + button); }
     }
 
     public struct Resolution

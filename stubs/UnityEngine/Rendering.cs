@@ -46,18 +46,16 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        private int _emitted;
         public bool isPlaying { get; private set; }
-        public int particleCount { get { return _emitted; } }
-        public void Play() { isPlaying = true; _emitted++; }
+        public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Clear() { _emitted = 0; }
+        /// <summary>No particles are drawn here, so there are none to clear.</summary>
+        public void Clear() { }
     }
 
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
