@@ -58,8 +58,8 @@ public class Panel_FossilRecord : MonoBehaviour {
 	public bool set { get { return _set; } }
 
 	/// <summary>
-	/// Each call adds table specimens and event handlers again. The set property reports whether it
-	/// has run.
+	/// Each call lists the specimens not yet listed and adds the event handlers again. The set
+	/// property reports whether it has run.
 	/// </summary>
 	public void SetPanel () {
 
@@ -72,7 +72,10 @@ public class Panel_FossilRecord : MonoBehaviour {
 				// A specimen goes into every area whose period it falls within, so one specimen
 				// can appear in several areas.
 				if ( GameManager.instance.specimens[j].withinPeriod ( _periodAreas[i].period ) ) {
-					Panel_FossilRecord_TableSpecimen tableSpecimen = _periodAreas[i].AddTableSpecimen( GameManager.instance.specimens[j] );
+					// An entry already listed is brought up to date rather than added again.
+					Panel_FossilRecord_TableSpecimen tableSpecimen = _periodAreas[i].GetTableSpecimen( GameManager.instance.specimens[j] );
+					if ( tableSpecimen != null ) tableSpecimen.SetSpecimen( GameManager.instance.specimens[j] );
+					else tableSpecimen = _periodAreas[i].AddTableSpecimen( GameManager.instance.specimens[j] );
 					tableSpecimen.name = "Specimen_" + _periodAreas[i].period.ToString() + "_" + tableSpecimen.specimen.name;
 					assignCount++;
 				}

@@ -144,7 +144,8 @@ public class OfficeTests
             "press UIScrollView.Drag -2000,0", "press UIScrollView.Press false", "wait 1", "show",
             "press Panel_FossilRecord.OpenNotebook", "wait 1", "show",
             "press Panel_FossilRecord.CloseNotebook", "wait 1", "show",
-            "press Panel_FossilRecord.ClosePanel", "wait 1", "show"));
+            "press Panel_FossilRecord.ClosePanel", "wait 1", "show",
+            "press DebugManager.LoadCutscene Tutorial_Office", "wait 6", "press Placeable_Cabinet.Interact", "wait 2", "show"));
         string first = s[0];
         Assert.Contains("highlight: MiddlePermian", first);
         Assert.Equal(1, first.Split("highlight: ").Length - 1);
@@ -164,6 +165,9 @@ public class OfficeTests
         Assert.Contains("panel: Panel_FossilRecord", s[3]);
         Assert.DoesNotContain("panel: Panel_FossilRecord", s[4]);
         Assert.Contains("label name: Ann Lee", s[4]);
+
+        // The office set up again (a cutscene's office) lists each specimen once, not twice.
+        Assert.Equal(1, s[5].Split("label nameLabel: Dimetrodon").Length - 1);
     }
 
     [Fact]
