@@ -205,27 +205,60 @@ public class CutsceneTests
         for (int i = 0; i < 8; i++) Assert.Contains("flag: locationOptions" + i, s[8]);
     }
 
-    /// <summary>The dig-site tutorial's task chain for the first find (an animal for the Paleontologist), then the hand-over to the plant member.</summary>
+    /// <summary>
+    /// The dig-site tutorial in one run: the animal, plant and rock strands of a Paleontologist's team, each dug, recovered
+    /// by its activity and catalogued, then the conclusion, the office intro and the office tutorial, whose timeline
+    /// holds the found plant and animal.
+    /// </summary>
     [Fact]
-    public void DigSiteTutorialTasksLeadFromTheFirstFindToTheNextMember()
+    public void DigSiteTutorialRunsThroughAllThreeFindsToTheOffice()
     {
+        string[] Dig(string walkTo, string dig, string wait) => new[] { "click tile " + walkTo, wait, "press Popup_Dig.SetPlayerState", "wait 1",
+            "mouse down tile " + dig, "mouse up tile " + dig, "wait 12", "show" };
+        string[] Recover(string tile, string[] activity, string wait = "wait 8") => Spaces(2).Concat(new[] { "click tile " + tile, "wait 3", "show" }).Concat(activity)
+            .Concat(new[] { "press Panel_Recovery.DisableRecovered", "wait 1", "show", "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@3", wait, "show" }).ToArray();
+        var rub = new[] { "mouse down 500 360" }.Concat(Enumerable.Repeat(new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" }, 26)
+            .SelectMany(x => x)).Concat(new[] { "mouse up 500 360", "wait 3" }).ToArray();
+        var tap = Enumerable.Repeat("click ui mineralCollider", 10).Concat(new[] { "wait 5" }).ToArray();
         string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(1).Concat(_opening).Concat(new[] { "key W", "wait 3", "show",
             "click tile 2 1", "wait 5", "show", "press Popup_Dig.SetPlayerState", "wait 1", "mouse down tile 2 2", "mouse up tile 2 2", "wait 11", "show" })
-            .Concat(Spaces(2)).Concat(new[] { "show", "click tile 2 2", "wait 3", "show",
-            "mouse down 640 335", "mouse move 710 335", "mouse up 710 335", "mouse down 640 365", "mouse move 710 365", "mouse up 710 365", "wait 2",
-            "press Panel_Recovery.DisableRecovered", "wait 1", "show", "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@3", "wait 8", "show" })
-            .Concat(Spaces(3)).Concat(new[] { "show" }).ToArray()));
-        Assert.Contains("label dialogueLabel: Click a tile to walk there.", s[^8]);
-        Assert.Contains("label dialogueLabel: Pick dig, then drag over the tiles to clear until an animal fossil shows.", s[^7]);
-        Assert.Contains("label dialogueLabel: Look at that, Ann Lee. Those are animal bones.", s[^6]);
-        Assert.Contains("find: Thrinaxodon (Animal) at 2,2", s[^6]);
-        Assert.Contains("label dialogueLabel: Click the revealed animal fossil to recover it.", s[^5]);
-        Assert.Contains("label dialogueLabel: Wrap the fossil in bandages to keep it safe.", s[^4]);
-        Assert.Contains("panel: Panel_Recovery", s[^4]);
-        Assert.Contains("label dialogueLabel: Drag the animal onto a period it lived in.", s[^3]);
-        Assert.Contains("panel: Panel_FossilRecord", s[^3]);
-        Assert.Contains("label dialogueLabel: Thrinaxodon is in the record. Well done.", s[^2]);
-        Assert.Contains("character: Bram Grant (Paleoecologist) tile 1,0 Move [active]", s[^1]);
-        Assert.Contains("label dialogueLabel: Walk next to a higher tile to start digging for plants.", s[^1]);
+            .Concat(Recover("2 2", new[] { "mouse down 640 335", "mouse move 710 335", "mouse up 710 335", "mouse down 640 365", "mouse move 710 365", "mouse up 710 365", "wait 2" }))
+            .Concat(Spaces(3)).Concat(new[] { "show" }).Concat(Dig("11 2", "11 3", "wait 8")).Concat(Recover("11 3", rub))
+            .Concat(Spaces(3)).Concat(Dig("10 9", "11 9", "wait 10")).Concat(Recover("11 9", tap, "wait 10")).Concat(Spaces(3)).Concat(new[] { "wait 4", "show" })
+            .Concat(Spaces(6, "wait 3")).Concat(new[] { "wait 1" }).Concat(Spaces(3, "wait 3"))
+            .Concat(new[] { "show", "click object Placeable_Bookshelf(Clone)", "wait 4", "show" }).ToArray()));
+        Assert.Contains("label dialogueLabel: Click a tile to walk there.", s[0]);
+        Assert.Contains("label dialogueLabel: Pick dig, then drag over the tiles to clear until an animal fossil shows.", s[1]);
+        Assert.Contains("label dialogueLabel: Look at that, Ann Lee. Those are animal bones.", s[2]);
+        Assert.Contains("find: Thrinaxodon (Animal) at 2,2", s[2]);
+        Assert.Contains("label dialogueLabel: Wrap the fossil in bandages to keep it safe.", s[3]);
+        Assert.Contains("panel: Panel_Recovery", s[3]);
+        Assert.Contains("label dialogueLabel: Drag the animal onto a period it lived in.", s[4]);
+        Assert.Contains("panel: Panel_FossilRecord", s[4]);
+        Assert.Contains("label dialogueLabel: Thrinaxodon is in the record. Well done.", s[5]);
+        Assert.Contains("character: Bram Grant (Paleoecologist) tile 1,0 Move [active]", s[6]);
+        Assert.Contains("label dialogueLabel: Walk next to a higher tile to start digging for plants.", s[6]);
+        // the plant strand: dug from the lower 11,2, rubbed out, catalogued
+        Assert.Contains("label dialogueLabel: Nice digging, Bram Grant. That print in the rock is a plant fossil.", s[7]);
+        Assert.Contains("find: Dicroidium (Plant) at 11,3", s[7]);
+        Assert.Contains("label dialogueLabel: Rub over the stone to bring out the plant print.", s[8]);
+        Assert.Contains("character: Bram Grant (Paleoecologist) tile 11,3 Recover [active]", s[8]);
+        Assert.Contains("label dialogueLabel: Drag the plant onto a period it lived in.", s[9]);
+        Assert.Contains("label dialogueLabel: Dicroidium is in the record. Well done.", s[10]);
+        // the rock strand, then the conclusion names the last find
+        Assert.Contains("label dialogueLabel: Good work, Amir Grant. That rock sample can tell us about the climate.", s[11]);
+        Assert.Contains("find: Quartz (Rock) at 11,9", s[11]);
+        Assert.Contains("label dialogueLabel: Tap the rock until it cracks open.", s[12]);
+        Assert.Contains("character: Amir Grant (Geochemist) tile 11,9 Recover [active]", s[12]);
+        Assert.Contains("label dialogueLabel: Drag the rock onto a period it formed in.", s[13]);
+        Assert.Contains("label dialogueLabel: A plant, an animal and a rock. The last one was Quartz.", s[14]);
+        // the conclusion's End loads the office intro, which hands on to the office tutorial
+        Assert.Contains("scene: Intro_Office  stage: Cutscene", s[15]);
+        Assert.Contains("label dialogueLabel: This is our office, Ann Lee. It's where we make sense of our finds.", s[15]);
+        Assert.Contains("scene: Tutorial_Office  stage: MainGameplay", s[16]);
+        Assert.Contains("label dialogueLabel: Walk to the pegboard and look at the map.", s[16]);
+        // the saved finds of the tutorial show on the office's fossil timeline
+        Assert.Equal(new[] { "bar: icon_claw EarlyTriassic to MiddleTriassic", "bar: icon_frond EarlyTriassic to MiddleTriassic" },
+            s[17].Split('\n').Where(l => l.StartsWith("bar: ")).ToArray());
     }
 }
