@@ -9,52 +9,17 @@ using Xunit;
 /// </summary>
 public class CutsceneTests
 {
-    /// <summary>A new player Ann Lee of the given occupation toggle (1 Paleontologist, 3 Paleobotanist, 5 Geologist) with a team of the other two specimen types, submitted.</summary>
-    private static string[] NewTeam(int occupation)
-    {
-        string[] team = occupation switch
-        {
-            1 => new[] { "2", "2", "1", "4", "3", "3" },
-            3 => new[] { "1", "2", "2", "4", "3", "3" },
-            _ => new[] { "3", "2", "1", "1", "3", "2" },
-        };
-        return new[]
-        {
-            "wait 2", "press Panel_Title.BeginGame", "wait 1",
-            "press Panel_PlayerCreation.SetName Ann Lee", "press Panel_PlayerCreation.SetPronoun She/Her true",
-            "toggle Panel_PlayerCreation_Occupation@" + occupation + " on", "press Panel_PlayerCreation.NextPage", "wait 1",
-            "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @4", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation.Submit", "wait 2",
-            "toggle Panel_TeamSelect_Occupation_Select@" + team[0] + " on", "wait 1",
-            "dragdrop Panel_TeamSelect_Option@" + team[1] + " Panel_TeamSelect_SelectedArea@" + team[2],
-            "toggle Panel_TeamSelect_Occupation_Select@" + team[3] + " on", "wait 1",
-            "dragdrop Panel_TeamSelect_Option@" + team[4] + " Panel_TeamSelect_SelectedArea@" + team[5], "wait 1",
-            "press Panel_TeamSelect.SubmitMembers", "wait 4",
-        };
-    }
-
     /// <summary>A saved Paleontologist with a team, back at the title in a new run.</summary>
     private static readonly Lazy<string> _saved = new Lazy<string>(() =>
     {
         string save = Play.NewSave();
-        Play.Run(save, NewTeam(1));
+        Play.Run(save, Play.NewTeam(1));
         return save;
     });
 
     private static string FromSave(params string[] commands)
     {
-        string save = Play.NewSave();
-        foreach (string file in Directory.GetFiles(_saved.Value)) File.Copy(file, Path.Combine(save, Path.GetFileName(file)));
-        return Play.Run(save, new[] { "wait 2" }.Concat(commands).ToArray());
-    }
-
-    private static string[] Screens(string output)
-    {
-        return output.Split("scene: ").Skip(1).Select(s => "scene: " + s).ToArray();
+        return Play.Run(Play.CopySave(_saved.Value), new[] { "wait 2" }.Concat(commands).ToArray());
     }
 
     /// <summary>n presses of Space, each followed by the wait a line takes to type.</summary>
@@ -70,7 +35,7 @@ public class CutsceneTests
     [Fact]
     public void DialogueBoxTypesContinuesBranchesFillsAndCloses()
     {
-        string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(1).Concat(new[]
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), Play.NewTeam(1).Concat(new[]
         {
             "wait 5.2", "show", "key Space", "show", "wait 2", "show", "key Space", "wait 2.5", "show",
             "press UI_Dialogue_Choice.SubmitChoice @2", "wait 2", "show", "key Space", "wait 2", "show",
@@ -109,13 +74,13 @@ public class CutsceneTests
     [InlineData(5, "geologist", "rock", "Fern Holm handles plants, Elif Janssen animals and Ann Lee rocks", "until a rock sample shows.")]
     public void TutorialFirstDigAndPlaceholdersFollowTheOccupation(int occupation, string name, string type, string team, string firstDig)
     {
-        string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(occupation).Concat(new[] { "wait 9.5", "key Space", "wait 2.5",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), Play.NewTeam(occupation).Concat(new[] { "wait 9.5", "key Space", "wait 2.5",
             "press UI_Dialogue_Choice.SubmitChoice @1", "wait 2.5", "key Space", "wait 2.5", "show", "key Space", "wait 3", "show",
             "key Space", "wait 2.5", "key Space", "wait 1", "key W", "wait 3", "show" }).ToArray()));
         Assert.Contains("label dialogueLabel: As a " + name + ", I'm here to find " + type + " fossils.", s[0]);
         Assert.Contains("label dialogueLabel: Right. " + team + ".", s[1]);
         Assert.Contains("label dialogueLabel: Click a tile to walk there.", s[2]);
-        string walked = Screens(Play.Run(Play.NewSave(), NewTeam(occupation).Concat(_opening)
+        string walked = Play.Screens(Play.Run(Play.NewSave(), Play.NewTeam(occupation).Concat(_opening)
             .Concat(new[] { "key W", "wait 3", "click tile 0 1", "wait 2", "show" }).ToArray()))[^1];
         Assert.Contains(firstDig, walked);
     }
@@ -123,7 +88,7 @@ public class CutsceneTests
     [Fact]
     public void OfficeIntroHandsOnToTheTutorialWhosePickedSiteLoads()
     {
-        string[] s = Screens(FromSave(new[] { "press DebugManager.LoadCutscene Intro_Office", "wait 6", "show" }.Concat(Spaces(2, "wait 3")).Concat(new[] { "show" })
+        string[] s = Play.Screens(FromSave(new[] { "press DebugManager.LoadCutscene Intro_Office", "wait 6", "show" }.Concat(Spaces(2, "wait 3")).Concat(new[] { "show" })
             .Concat(Spaces(4, "wait 3")).Concat(new[] { "wait 1", "show" }).Concat(Spaces(3, "wait 3")).Concat(new[] { "show",
             "click object Placeable_Pegboard(Clone)", "wait 5", "show", "key Space", "wait 3", "key Space", "wait 2", "show",
             "toggle Panel_LocationSelect_Location_Option on", "wait 1.5", "toggle Panel_LocationSelect_DigSite_Option on", "wait 1", "show",
@@ -152,7 +117,7 @@ public class CutsceneTests
     [Fact]
     public void PostDigShowsRecordTimelineAndLandscapeThenOpensTheNextPeriod()
     {
-        string[] s = Screens(FromSave(new[] { "press DebugManager.LoadCutscene PostDig_Office", "wait 6", "show" }
+        string[] s = Play.Screens(FromSave(new[] { "press DebugManager.LoadCutscene PostDig_Office", "wait 6", "show" }
             .Concat(Spaces(2)).Concat(new[] { "show" }).Concat(Spaces(2)).Concat(new[] { "show" })
             .Concat(Spaces(3)).Concat(new[] { "show" }).Concat(Spaces(1)).Concat(new[] { "show" }).Concat(Spaces(3))
             .Concat(new[] { "wait 6", "click object Placeable_Pegboard(Clone)", "wait 5", "show" }).ToArray()));
@@ -191,7 +156,7 @@ public class CutsceneTests
     {
         string[] PostDig(int lines) => new[] { "press DebugManager.LoadCutscene PostDig_Office", "wait 6", "show" }.Concat(Spaces(2))
             .Concat(new[] { "show" }).Concat(Spaces(lines - 2)).Concat(new[] { "wait 6" }).ToArray();
-        string[] s = Screens(FromSave(PostDig(11).Concat(PostDig(10)).Concat(PostDig(10)).Concat(PostDig(10))
+        string[] s = Play.Screens(FromSave(PostDig(11).Concat(PostDig(10)).Concat(PostDig(10)).Concat(PostDig(10))
             .Concat(new[] { "click object Placeable_Pegboard(Clone)", "wait 5", "show" }).ToArray()));
         Assert.Contains("Let's see what the Middle Permian gave us.", s[0]);
         Assert.Contains("The Late Permian is where things change.", s[2]);
@@ -220,7 +185,7 @@ public class CutsceneTests
         var rub = new[] { "mouse down 500 360" }.Concat(Enumerable.Repeat(new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" }, 26)
             .SelectMany(x => x)).Concat(new[] { "mouse up 500 360", "wait 3" }).ToArray();
         var tap = Enumerable.Repeat("click ui mineralCollider", 10).Concat(new[] { "wait 5" }).ToArray();
-        string[] s = Screens(Play.Run(Play.NewSave(), NewTeam(1).Concat(_opening).Concat(new[] { "key W", "wait 3", "show",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), Play.NewTeam(1).Concat(_opening).Concat(new[] { "key W", "wait 3", "show",
             "click tile 2 1", "wait 5", "show", "press Popup_Dig.SetPlayerState", "wait 1", "mouse down tile 2 2", "mouse up tile 2 2", "wait 11", "show" })
             .Concat(Recover("2 2", new[] { "mouse down 640 335", "mouse move 710 335", "mouse up 710 335", "mouse down 640 365", "mouse move 710 365", "mouse up 710 365", "wait 2" }))
             .Concat(Spaces(3)).Concat(new[] { "show" }).Concat(Dig("11 2", "11 3", "wait 8")).Concat(Recover("11 3", rub))

@@ -8,32 +8,6 @@ using Xunit;
 
 public class DigSiteTests
 {
-    private static readonly Lazy<string> _office = new Lazy<string>(() =>
-    {
-        // a new player and team (SubmitMembers saves the team), then the saved player skips the
-        // tutorial to the office
-        string save = Play.NewSave();
-        Play.Run(save, "wait 2", "press Panel_Title.BeginGame", "wait 1", "press Panel_PlayerCreation.SetName Ann Lee",
-            "press Panel_PlayerCreation.SetPronoun She/Her true", "toggle Panel_PlayerCreation_Occupation on",
-            "press Panel_PlayerCreation.NextPage", "wait 1", "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1",
-            "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2",
-            "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3",
-            "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4", "press ColorHuePicker.OnDragColor 0.3,0,0",
-            "press ColorIndicator.SetSaturationBrightness 0.5,0.8", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation.Submit", "press Panel_PlayerCreation.Submit", "wait 2",
-            "toggle Panel_TeamSelect_Occupation_Select@2 on", "wait 1",
-            "dragdrop Panel_TeamSelect_Option@2 Panel_TeamSelect_SelectedArea@1",
-            "toggle Panel_TeamSelect_Occupation_Select@4 on", "wait 1",
-            "dragdrop Panel_TeamSelect_Option@3 Panel_TeamSelect_SelectedArea@3", "wait 1",
-            "press Panel_TeamSelect.SubmitMembers", "wait 4");
-        Play.Run(save, "wait 2", "press UI_Start.EnablePanel TutorialSelect", "press Panel_Tutorial_Select.SkipTutorial", "wait 4");
-        return save;
-    });
-
     private static readonly string[] ToDigSite =
     {
         "wait 2", "press Panel_Title.BeginGame", "wait 4", "press Placeable_Pegboard.Interact", "wait 2",
@@ -62,24 +36,13 @@ public class DigSiteTests
 
     private static string Save(Func<string, string> edit = null)
     {
-        string save = Play.NewSave();
-        foreach (string file in Directory.GetFiles(_office.Value))
-        {
-            string text = File.ReadAllText(file);
-            File.WriteAllText(Path.Combine(save, Path.GetFileName(file)), edit == null ? text : edit(text));
-        }
-        return save;
-    }
-
-    private static string[] Screens(string output)
-    {
-        return output.Split("scene: ").Skip(1).ToArray();
+        return Play.CopySave(Play.OfficeSave.Value, edit);
     }
 
     [Fact]
     public void DigSite_StartPanel_Walk_And_SwitchCharacters()
     {
-        string[] s = Screens(Run(Save(), new[] { "show", "press Panel_DigStart.StartDig", "wait 1", "click tile 1 1", "wait 3", "show",
+        string[] s = Play.Screens(Run(Save(), new[] { "show", "press Panel_DigStart.StartDig", "wait 1", "click tile 1 1", "wait 3", "show",
             "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show" }));
         Assert.Contains("panel: Panel_DigStart", s[0]);
         Assert.Contains("label digSiteTitle: Dig Site: Red Gully", s[0]);
@@ -99,7 +62,7 @@ public class DigSiteTests
     [Fact]
     public void Dig_RevealsOwnFinds_And_CancelReturnsToWalking()
     {
-        string[] s = Screens(Run(Save(), DigAnimal, new[] { "show", "wait 14", "show",
+        string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "show", "wait 14", "show",
             "press Popup_Dig.SetPlayerState", "wait 1", "show", "press Popup_Dig.CancelDig", "wait 3", "show" }));
         Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Work [active]", s[0]);
         Assert.DoesNotContain("find:", s[0]);
@@ -112,7 +75,7 @@ public class DigSiteTests
     [Fact]
     public void Recover_Animal_BandagedUntilCovered()
     {
-        string[] s = Screens(Run(Save(), DigAnimal, new[] { "wait 15", "click tile 4 2", "wait 3", "show" }, Bandage));
+        string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "wait 15", "click tile 4 2", "wait 3", "show" }, Bandage));
         Assert.Contains("panel: Panel_Recovery", s[0]);
         Assert.Contains("Ann Lee (Paleontologist) tile 4,2 Recover [active]", s[0]);
         Assert.DoesNotContain("panel: Popup_Recovery", s[1]);
@@ -128,7 +91,7 @@ public class DigSiteTests
     {
         var rub = Enumerable.Range(0, 26).SelectMany(i => new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" });
         var tap = Enumerable.Repeat("click ui mineralCollider", 9);
-        string[] s = Screens(Run(Save(), new[] { "press Panel_DigStart.StartDig", "wait 1",
+        string[] s = Play.Screens(Run(Save(), new[] { "press Panel_DigStart.StartDig", "wait 1",
             // the plant expert digs the plant at 2,3 from 2,2 and rubs it out
             "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "click tile 2 2", "wait 3", "press Popup_Dig.SetPlayerState", "wait 1",
             "mouse down tile 2 3", "mouse up tile 2 3", "wait 6", "click tile 2 3", "wait 3", "mouse down 500 360" },
@@ -151,7 +114,7 @@ public class DigSiteTests
     [Fact]
     public void Catalog_FindGoesOnlyToItsPeriods_AndRaisesProgress()
     {
-        string[] s = Screens(Run(Save(), DigAnimal, new[] { "wait 15", "click tile 4 2", "wait 3" }, Bandage, new[] {
+        string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "wait 15", "click tile 4 2", "wait 3" }, Bandage, new[] {
             "wait 1", "press Panel_Recovery.DisableRecovered", "wait 1",
             // Dicynodon lived in the Middle and Late Permian, not the Early Triassic
             "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@3", "wait 4", "show",
@@ -172,7 +135,7 @@ public class DigSiteTests
     public void Walk_StepsOneLevelAtATime()
     {
         // 9,9 lies two levels above 10,9: from 11,9 the walk goes round by 11,10, 10,10 and 9,10
-        string[] s = Screens(Run(Save(), new[] { "press Panel_DigStart.StartDig", "wait 1", "click tile 11 9", "wait 12", "show",
+        string[] s = Play.Screens(Run(Save(), new[] { "press Panel_DigStart.StartDig", "wait 1", "click tile 11 9", "wait 12", "show",
             "click tile 9 9", "wait 0.5", "show", "wait 0.5", "show", "wait 2", "show" }));
         Assert.Contains("Ann Lee (Paleontologist) tile 11,9 Move [active]", s[0]);
         Assert.Contains("Ann Lee (Paleontologist) tile 11,10 Move walking [active]", s[1]);
@@ -185,7 +148,7 @@ public class DigSiteTests
     {
         // range 3: dragging from 4,2 to 8,6 selects 4..6 by 2..4, the six stacks of height 5 there,
         // three seconds of work each
-        string[] s = Screens(Run(Save(), DigAnimal.Take(7).ToArray(), new[] { "mouse move tile 8 6", "mouse up tile 8 6",
+        string[] s = Play.Screens(Run(Save(), DigAnimal.Take(7).ToArray(), new[] { "mouse move tile 8 6", "mouse up tile 8 6",
             "wait 18", "show", "wait 3", "show" }));
         Assert.Contains("tile 3,2 Work [active]", s[0]);
         Assert.Contains("tile 3,2 Move [active]", s[1]);
@@ -207,22 +170,22 @@ public class DigSiteTests
         // (100) and the rock (100) need one each and the animals (250) three
         var rub = new[] { "mouse down 500 360" }.Concat(Enumerable.Range(0, 26).SelectMany(i => new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" }));
         string[] bandage = Bandage.Where(c => c != "show").ToArray();
-        string[] s = Screens(Run(Save(t => t.Replace("\"completeness\":0", "\"completeness\":100")), new[] { "press Panel_DigStart.StartDig", "wait 1" },
+        string[] s = Play.Screens(Run(Save(t => t.Replace("\"completeness\":0", "\"completeness\":100")), new[] { "press Panel_DigStart.StartDig", "wait 1" },
             Find(2, "2 2", "2 3", rub.Append("mouse up 500 360").ToArray()), Find(3, "1 4", "2 4", Enumerable.Repeat("click ui mineralCollider", 10).ToArray()),
             Find(1, "3 2", "4 2", bandage), Find(1, "1 4", "1 5", bandage), new[] { "show" }, Find(1, "1 6", "2 6", bandage),
             new[] { "show", "press Panel_DigComplete.EndDig", "wait 6", "show" }));
         Assert.Contains("fill faunaProgress/fillBar: 0.80", s[0]);
         Assert.DoesNotContain("Panel_DigComplete", s[0]);
         Assert.Contains("panel: Panel_DigComplete", s[1]);
-        Assert.StartsWith("PostDig_Office  stage: Cutscene", s[2]);
+        Assert.StartsWith("scene: PostDig_Office  stage: Cutscene", s[2]);
     }
 
     [Fact]
     public void AfterEveryPeriod_EndDigButton_ReturnsToOffice()
     {
-        string[] s = Screens(Run(Save(t => t.Replace("\"progressedPeriod\":\"MiddlePermian\"", "\"progressedPeriod\":\"Complete\"")),
+        string[] s = Play.Screens(Run(Save(t => t.Replace("\"progressedPeriod\":\"MiddlePermian\"", "\"progressedPeriod\":\"Complete\"")),
             new[] { "press Panel_DigStart.StartDig", "wait 1", "show", "press UI_DigSite.EndDig", "wait 4", "show" }));
         Assert.Contains("label endDigLabel: End Dig", s[0]);
-        Assert.StartsWith("Office", s[1]);
+        Assert.StartsWith("scene: Office", s[1]);
     }
 }

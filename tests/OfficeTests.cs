@@ -10,47 +10,16 @@ using Xunit;
 /// </summary>
 public class OfficeTests
 {
-    private static readonly Lazy<string> _office = new Lazy<string>(() =>
-    {
-        string save = Play.NewSave();
-        Play.Run(save, "wait 2", "press Panel_Title.BeginGame", "wait 1",
-            "press Panel_PlayerCreation.SetName Ann Lee", "press Panel_PlayerCreation.SetPronoun She/Her true",
-            "toggle Panel_PlayerCreation_Occupation on", "press Panel_PlayerCreation.NextPage", "wait 1",
-            "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @4", "press Panel_PlayerCreation.SetColor",
-            "press Panel_PlayerCreation.Submit", "wait 2",
-            "toggle Panel_TeamSelect_Occupation_Select@2 on", "wait 1",
-            "dragdrop Panel_TeamSelect_Option@2 Panel_TeamSelect_SelectedArea@1",
-            "toggle Panel_TeamSelect_Occupation_Select@4 on", "wait 1",
-            "dragdrop Panel_TeamSelect_Option@3 Panel_TeamSelect_SelectedArea@3", "wait 1",
-            "press Panel_TeamSelect.SubmitMembers", "wait 4");
-        string office = Play.LastScreen(Play.Run(save, "wait 2", "press UI_Start.EnablePanel TutorialSelect", "wait 1",
-            "press Panel_Tutorial_Select.SkipTutorial", "wait 4", "show"));
-        Assert.Contains("scene: Office", office);
-        return save;
-    });
-
     /// <summary>Begins the saved game from the title into the office, then plays the commands.</summary>
     private static string Office(params string[] commands)
     {
-        string save = Play.NewSave();
-        foreach (string file in Directory.GetFiles(_office.Value)) File.Copy(file, Path.Combine(save, Path.GetFileName(file)));
-        return Play.Run(save, new[] { "wait 2", "press Panel_Title.BeginGame", "wait 4" }.Concat(commands).ToArray());
-    }
-
-    /// <summary>The text of each `show` in a run, in order.</summary>
-    private static string[] Screens(string output)
-    {
-        return output.Split("scene: ").Skip(1).Select(s => "scene: " + s).ToArray();
+        return Play.Run(Play.CopySave(Play.OfficeSave.Value), new[] { "wait 2", "press Panel_Title.BeginGame", "wait 4" }.Concat(commands).ToArray());
     }
 
     [Fact]
     public void OfficeRoomHudWalkCameraAndQuit()
     {
-        string[] s = Screens(Office("show", "click tile 2 2", "wait 2", "show",
+        string[] s = Play.Screens(Office("show", "click tile 2 2", "wait 2", "show",
             "key W", "key D", "key R", "show",
             "mouse down 640 360", "mouse move 3000 -3000", "mouse up 3000 -3000", "show",
             "press UI_Office.Quit", "wait 4", "show", "press Panel_Title.BeginGame", "wait 4", "show"));
@@ -84,7 +53,7 @@ public class OfficeTests
     [InlineData("Placeable_Table", "Panel_Landscapes", "3,3")]
     public void FurnitureWalkedToOpensItsPanel(string furniture, string panel, string tile)
     {
-        string[] s = Screens(Office("click object " + furniture + "(Clone)", "wait 3", "show"));
+        string[] s = Play.Screens(Office("click object " + furniture + "(Clone)", "wait 3", "show"));
         Assert.Contains("panel: " + panel, s[0]);
         Assert.Contains("tile " + tile + " Move [active]", s[0]);
         // The HUD is put away while a panel is open.
@@ -94,7 +63,7 @@ public class OfficeTests
     [Fact]
     public void LocationSelectShowsTheSitesOfAFlagAndLoadsThePickedSite()
     {
-        string[] s = Screens(Office("click object Placeable_Pegboard(Clone)", "wait 3", "show",
+        string[] s = Play.Screens(Office("click object Placeable_Pegboard(Clone)", "wait 3", "show",
             "toggle Panel_LocationSelect_Location_Option@2 on", "wait 1.5", "show",
             "toggle Panel_LocationSelect_Location_Option@1 on", "wait 1.5", "show",
             "toggle Panel_LocationSelect_DigSite_Option@2 on", "wait 1", "press Panel_LocationSelect.SubmitDigSite", "wait 4", "show"));
@@ -125,7 +94,7 @@ public class OfficeTests
     {
         // Nothing is found before the first dig, so no bar and no notebook shows whatever the
         // filters and the order.
-        string[] s = Screens(Office("click object Placeable_Bookshelf(Clone)", "wait 3", "show",
+        string[] s = Play.Screens(Office("click object Placeable_Bookshelf(Clone)", "wait 3", "show",
             "press Panel_FossilTimeline.ToggleFlora false", "press Panel_FossilTimeline.ToggleFauna false",
             "press Panel_FossilTimeline.ToggleFauna true", "press Panel_FossilTimeline_Grid.EditSortBy true LastPeriod", "show",
             "press Panel_FossilTimeline.ClosePanel", "wait 1", "show"));
@@ -140,7 +109,7 @@ public class OfficeTests
     [Fact]
     public void FossilRecordListsEachPeriodOnItsPageAndLightsTheCentredOne()
     {
-        string[] s = Screens(Office("click object Placeable_Cabinet(Clone)", "wait 3", "show",
+        string[] s = Play.Screens(Office("click object Placeable_Cabinet(Clone)", "wait 3", "show",
             "press UIScrollView.Drag -2000,0", "press UIScrollView.Press false", "wait 1", "show",
             "press Panel_FossilRecord.OpenNotebook", "wait 1", "show",
             "press Panel_FossilRecord.CloseNotebook", "wait 1", "show",
@@ -173,7 +142,7 @@ public class OfficeTests
     [Fact]
     public void LandscapesStopAtBothEndsAndClose()
     {
-        string[] s = Screens(Office("click object Placeable_Table(Clone)", "wait 3", "show",
+        string[] s = Play.Screens(Office("click object Placeable_Table(Clone)", "wait 3", "show",
             "press Panel_Landscapes.GoBack", "wait 1", "show",
             "press Panel_Landscapes.GoForward", "wait 1", "show",
             "press Panel_Landscapes.GoForward", "press Panel_Landscapes.GoForward", "press Panel_Landscapes.GoForward", "wait 1", "show",
@@ -201,7 +170,7 @@ public class OfficeTests
             .Concat(Enumerable.Repeat(new[] { "wait 0.1", "show" }, 14).SelectMany(x => x))
             .Concat(new[] { "press Panel_Options.ClosePanel", "wait 1", "click tile 3 2", "wait 1", "show", "click tile 0 2", "wait 1", "show" })
             .ToArray();
-        string[] s = Screens(Office(walk));
+        string[] s = Play.Screens(Office(walk));
         string round = string.Concat(s.Take(14)), toDesk = string.Concat(s.Skip(14).Take(14));
 
         foreach (string tile in new[] { "1,1", "2,1", "2,2", "2,3" })

@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -37,6 +38,85 @@ public static class Play
         string text = output.Result + error.Result;
         Assert.DoesNotContain("Exception:", text);
         return text;
+    }
+
+    /// <summary>A new player, Ann Lee (She/Her, occupation toggle 1 Paleontologist, 3 Paleobotanist or 5 Geologist),
+    /// through body type and the four colours (the last from the hue picker), ready to submit.</summary>
+    public static string[] CreatePlayer(int occupation = 1) => new[]
+    {
+        "wait 2", "press Panel_Title.BeginGame", "wait 1",
+        "press Panel_PlayerCreation.SetName Ann Lee",
+        "press Panel_PlayerCreation.SetPronoun She/Her true",
+        "toggle Panel_PlayerCreation_Occupation@" + occupation + " on",
+        "press Panel_PlayerCreation.NextPage", "wait 1",
+        "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
+        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1",
+        "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2",
+        "press Panel_PlayerCreation.SetColor",
+        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2",
+        "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3",
+        "press Panel_PlayerCreation.SetColor",
+        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3",
+        "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1",
+        "press Panel_PlayerCreation.SetColor",
+        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4",
+        "press ColorHuePicker.OnDragColor 0.3,0,0",
+        "press ColorIndicator.SetSaturationBrightness 0.5,0.8",
+        "press Panel_PlayerCreation.SetColor",
+    };
+
+    public static readonly string[] SubmitPlayer = { "press Panel_PlayerCreation.Submit", "wait 2" };
+
+    /// <summary>In team select, a candidate of each of the two other specimen types dragged onto its slot.</summary>
+    public static string[] PickTeam(int occupation = 1)
+    {
+        string[] t = occupation switch
+        {
+            1 => new[] { "2", "2", "1", "4", "3", "3" },
+            3 => new[] { "1", "2", "2", "4", "3", "3" },
+            _ => new[] { "3", "2", "1", "1", "3", "2" },
+        };
+        return new[]
+        {
+            "toggle Panel_TeamSelect_Occupation_Select@" + t[0] + " on", "wait 1",
+            "dragdrop Panel_TeamSelect_Option@" + t[1] + " Panel_TeamSelect_SelectedArea@" + t[2],
+            "toggle Panel_TeamSelect_Occupation_Select@" + t[3] + " on", "wait 1",
+            "dragdrop Panel_TeamSelect_Option@" + t[4] + " Panel_TeamSelect_SelectedArea@" + t[5], "wait 1",
+        };
+    }
+
+    /// <summary>A new player and team, submitted: the team is saved and the dig-site tutorial loads.</summary>
+    public static string[] NewTeam(int occupation = 1)
+    {
+        return CreatePlayer(occupation).Concat(SubmitPlayer).Concat(PickTeam(occupation))
+            .Concat(new[] { "press Panel_TeamSelect.SubmitMembers", "wait 4" }).ToArray();
+    }
+
+    /// <summary>A save of a player and team who skipped the tutorial into the office (stage MainGameplay).</summary>
+    public static readonly Lazy<string> OfficeSave = new Lazy<string>(() =>
+    {
+        string save = NewSave();
+        Run(save, NewTeam());
+        Run(save, "wait 2", "press UI_Start.EnablePanel TutorialSelect", "wait 1", "press Panel_Tutorial_Select.SkipTutorial", "wait 4");
+        return save;
+    });
+
+    /// <summary>A new save folder holding a copy of that save, edited as given.</summary>
+    public static string CopySave(string from, Func<string, string> edit = null)
+    {
+        string save = NewSave();
+        foreach (string file in Directory.GetFiles(from))
+        {
+            string text = File.ReadAllText(file);
+            File.WriteAllText(Path.Combine(save, Path.GetFileName(file)), edit == null ? text : edit(text));
+        }
+        return save;
+    }
+
+    /// <summary>The text of each `show` in a run, in order.</summary>
+    public static string[] Screens(string output)
+    {
+        return output.Split("scene: ").Skip(1).Select(x => "scene: " + x).ToArray();
     }
 
     /// <summary>The text of the last `show` in a run.</summary>

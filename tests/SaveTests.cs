@@ -4,25 +4,10 @@ using Xunit;
 public class SaveTests
 {
     // Player creation as a player does it: name, pronoun, occupation, body type and the four colours.
-    private static readonly string[] CreatePlayer =
-    {
-        "wait 2", "press Panel_Title.BeginGame", "wait 1",
-        "press Panel_PlayerCreation.SetName Ann Lee", "press Panel_PlayerCreation.SetPronoun She/Her true",
-        "toggle Panel_PlayerCreation_Occupation on", "press Panel_PlayerCreation.NextPage", "wait 1",
-        "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2", "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3", "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1", "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4", "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @4", "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation.Submit", "wait 2",
-    };
+    private static readonly string[] CreatePlayer = Play.CreatePlayer().Concat(Play.SubmitPlayer).ToArray();
 
     // Two candidates dragged onto the plant and rock slots.
-    private static readonly string[] PickTeam =
-    {
-        "toggle Panel_TeamSelect_Occupation_Select@2 on", "wait 1", "dragdrop Panel_TeamSelect_Option@2 Panel_TeamSelect_SelectedArea@1",
-        "toggle Panel_TeamSelect_Occupation_Select@4 on", "wait 1", "dragdrop Panel_TeamSelect_Option@3 Panel_TeamSelect_SelectedArea@3", "wait 1",
-    };
+    private static readonly string[] PickTeam = Play.PickTeam();
 
     private static readonly string[] SubmitTeam = { "press Panel_TeamSelect.SubmitMembers", "wait 4", "show" };
     private static readonly string[] Begin = { "wait 3", "press Panel_Title.BeginGame", "wait 5", "show" };

@@ -6,43 +6,10 @@ using Xunit;
 public class StartScreenTests
 {
     /// <summary>A new player's creation as far as the Submit button (Ann Lee, She/Her, the first occupation).</summary>
-    private static readonly string[] _created =
-    {
-        "wait 2", "press Panel_Title.BeginGame", "wait 1",
-        "press Panel_PlayerCreation.SetName Ann Lee",
-        "press Panel_PlayerCreation.SetPronoun She/Her true",
-        "toggle Panel_PlayerCreation_Occupation on",
-        "press Panel_PlayerCreation.NextPage", "wait 1",
-        "press Panel_PlayerCreation.SetBodyType \"Type 1\" true",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1",
-        "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @2",
-        "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @2",
-        "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @3",
-        "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @3",
-        "press Panel_PlayerCreation_ColorPicker_ColorOption.SelectColor @1",
-        "press Panel_PlayerCreation.SetColor",
-        "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @4",
-        "press ColorHuePicker.OnDragColor 0.3,0,0",
-        "press ColorIndicator.SetSaturationBrightness 0.5,0.8",
-        "press Panel_PlayerCreation.SetColor",
-    };
+    private static readonly string[] _created = Play.CreatePlayer();
 
     /// <summary>Then team select with the Paleontologist player, a plant and a rock member dragged on: ready.</summary>
-    private static readonly string[] _teamReady = _created.Concat(new[]
-    {
-        "press Panel_PlayerCreation.Submit", "wait 2",
-        "toggle Panel_TeamSelect_Occupation_Select@2 on", "wait 1",
-        "dragdrop Panel_TeamSelect_Option@2 Panel_TeamSelect_SelectedArea@1",
-        "toggle Panel_TeamSelect_Occupation_Select@4 on", "wait 1",
-        "dragdrop Panel_TeamSelect_Option@3 Panel_TeamSelect_SelectedArea@3", "wait 1",
-    }).ToArray();
-
-    private static string[] Screens(string output)
-    {
-        return output.Split("scene: ").Skip(1).Select(s => "scene: " + s).ToArray();
-    }
+    private static readonly string[] _teamReady = _created.Concat(Play.SubmitPlayer).Concat(Play.PickTeam()).ToArray();
 
     private static string[] Lines(string screen)
     {
@@ -57,7 +24,7 @@ public class StartScreenTests
     [Fact]
     public void TitleCreditsOptionsIntroAndQuit()
     {
-        string[] s = Screens(Play.Run(Play.NewSave(), "wait 3",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), "wait 3",
             "press Panel_Title.PlayCredits", "wait 1", "show",
             "press Panel_Credits.GoBack", "wait 1", "show",
             "press Panel_Title.ShowOptions", "wait 1", "show",
@@ -80,7 +47,7 @@ public class StartScreenTests
     [Fact]
     public void CreatePlayerWithPaletteAndCustomColours()
     {
-        string[] s = Screens(Play.Run(Play.NewSave(), With(_created.Take(9).ToArray(),
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), With(_created.Take(9).ToArray(),
             "toggle Panel_PlayerCreation_Hairstyle@3 on",
             "press Panel_PlayerCreation_ColorButton.EnableColorSelecting @1", "show").Concat(_created.Skip(10))
             .Concat(new[] { "show", "press Panel_PlayerCreation.Submit", "wait 2", "show" }).ToArray()));
@@ -102,7 +69,7 @@ public class StartScreenTests
     [Fact]
     public void NextAndSubmitShowOnlyWhenTheirFieldsAreSet()
     {
-        string[] s = Screens(Play.Run(Play.NewSave(), "wait 2", "press Panel_Title.BeginGame", "wait 1",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), "wait 2", "press Panel_Title.BeginGame", "wait 1",
             "press Panel_PlayerCreation.SetName Ann Lee", "press Panel_PlayerCreation.SetPronoun She/Her true", "show",
             "press Panel_PlayerCreation.NextPage", "wait 1", "show",
             "toggle Panel_PlayerCreation_Occupation on", "show",
@@ -139,7 +106,7 @@ public class StartScreenTests
     public void TeamSubmitStartsTheTutorialAndTheSaveResumesIt()
     {
         string save = Play.NewSave();
-        string[] s = Screens(Play.Run(save, With(_teamReady, "show", "press Panel_TeamSelect.SubmitMembers", "wait 4", "show")));
+        string[] s = Play.Screens(Play.Run(save, With(_teamReady, "show", "press Panel_TeamSelect.SubmitMembers", "wait 4", "show")));
         Assert.Contains("label readyLabel: READY", s[0]);
         Assert.Contains("label memberAmountLabel: (3 out of 3 members)", s[0]);
         Assert.Contains("scene: Intro_DigSite  stage: Cutscene", s[1]);
@@ -159,7 +126,7 @@ public class StartScreenTests
     [Fact]
     public void SlotsTakeOnlyTheirTypeWhenFreeAndSubmitNeedsTwo()
     {
-        string[] s = Screens(Play.Run(Play.NewSave(), With(_created, "press Panel_PlayerCreation.Submit", "wait 2",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), With(_created, "press Panel_PlayerCreation.Submit", "wait 2",
             "toggle Panel_TeamSelect_Occupation_Select@2 on", "wait 1", "show",
             // a plant member onto the rock slot, an animal one onto the player's slot: both go back
             "dragdrop Panel_TeamSelect_Option@2 Panel_TeamSelect_SelectedArea@3",
@@ -186,7 +153,7 @@ public class StartScreenTests
     public void SkipTutorialGoesToTheOfficeAndTheSaveResumesThere()
     {
         string save = Play.NewSave();
-        string[] s = Screens(Play.Run(save, With(_teamReady, "press UI_Start.EnablePanel TutorialSelect", "wait 1", "show",
+        string[] s = Play.Screens(Play.Run(save, With(_teamReady, "press UI_Start.EnablePanel TutorialSelect", "wait 1", "show",
             "press Panel_Tutorial_Select.SkipTutorial", "wait 4", "show")));
         Assert.Contains("label skipButton: Skip tutorial", s[0]);
         Assert.Contains("scene: Office  stage: MainGameplay", s[1]);
@@ -201,7 +168,7 @@ public class StartScreenTests
     {
         string save = Play.NewSave();
         Play.Run(save, With(_created, "press Panel_PlayerCreation.Submit", "wait 1"));
-        string[] s = Screens(Play.Run(save, "wait 3", "press Panel_Title.ShowOptions", "wait 1", "show",
+        string[] s = Play.Screens(Play.Run(save, "wait 3", "press Panel_Title.ShowOptions", "wait 1", "show",
             "press Panel_Options.ResolutionUp", "press Panel_Options.ResolutionUp", "show",
             "press Panel_Options.ResolutionDown", "press Panel_Options.ResolutionDown", "press Panel_Options.ResolutionDown", "show",
             "toggle UIToggle on", "press Panel_Options.ConfirmSettings", "press Panel_Options.ClosePanel", "wait 1", "show",
