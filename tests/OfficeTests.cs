@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -90,20 +91,29 @@ public class OfficeTests
     }
 
     [Fact]
-    public void FossilTimelineOfANewTeamIsEmptyThroughFiltersAndSortsAndCloses()
+    public void FossilTimelineShowsFoundPlantsAndAnimalsFilteredAndSorted()
     {
-        // Nothing is found before the first dig, so no bar and no notebook shows whatever the
-        // filters and the order.
-        string[] s = Play.Screens(Office("click object Placeable_Bookshelf(Clone)", "wait 3", "show",
-            "press Panel_FossilTimeline.ToggleFlora false", "press Panel_FossilTimeline.ToggleFauna false",
-            "press Panel_FossilTimeline.ToggleFauna true", "press Panel_FossilTimeline_Grid.EditSortBy true LastPeriod", "show",
-            "press Panel_FossilTimeline.ClosePanel", "wait 1", "show"));
-        Assert.Contains("panel: Panel_FossilTimeline", s[0]);
-        Assert.DoesNotContain("bar: ", s[0]);
-        Assert.DoesNotContain("Popup_Recovery", s[0]);
-        Assert.DoesNotContain("bar: ", s[1]);
-        Assert.DoesNotContain("panel: Panel_FossilTimeline", s[2]);
-        Assert.Contains("label name: Ann Lee", s[2]);
+        // Three finds and a rock at 40%: the rock has no bar; taxonomy orders by type then sprite,
+        // LastPeriod by the end period.
+        string save = Play.CopySave(Play.OfficeSave.Value, t => Regex.Replace(t,
+            "(\"name\":\"(Glossopteris|Dimetrodon|Thrinaxodon|Quartz)\"[^}]*\"completeness\":)0", "${1}40"));
+        string[] s = Play.Screens(Play.Run(save, "wait 2", "press Panel_Title.BeginGame", "wait 4",
+            "click object Placeable_Bookshelf(Clone)", "wait 3", "show",
+            "press Panel_FossilTimeline.ToggleFlora false", "show", "press Panel_FossilTimeline.ToggleFlora true",
+            "press Panel_FossilTimeline_Grid.EditSortBy true LastPeriod", "show",
+            "press Panel_FossilTimeline_Specimen.OpenNotebook @2", "wait 1", "show",
+            "press Panel_FossilTimeline.CloseNotebook", "press Panel_FossilTimeline.ClosePanel", "wait 1", "show"));
+        string[] Bars(string screen) => screen.Split('\n').Where(l => l.StartsWith("bar: ")).ToArray();
+        Assert.Equal(new[] { "bar: icon_claw EarlyTriassic to MiddleTriassic", "bar: icon_skull MiddlePermian to MiddlePermian",
+            "bar: icon_frond MiddlePermian to LatePermian" }, Bars(s[0]));
+        Assert.Equal(Bars(s[0]).Take(2), Bars(s[1]));
+        Assert.Equal(new[] { "bar: icon_skull MiddlePermian to MiddlePermian", "bar: icon_frond MiddlePermian to LatePermian",
+            "bar: icon_claw EarlyTriassic to MiddleTriassic" }, Bars(s[2]));
+        Assert.Contains("label artifactName: Dimetrodon", s[3]);
+        Assert.Contains("label artifactEra: Middle Permian", s[3]);
+        Assert.Contains("label artifactAmount: 40 %", s[3]);
+        Assert.DoesNotContain("panel: Panel_FossilTimeline", s[4]);
+        Assert.Contains("label name: Ann Lee", s[4]);
     }
 
     [Fact]
