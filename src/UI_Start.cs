@@ -109,57 +109,32 @@ public class UI_Start : AbstractUI
     /// </summary>
     private void ActivatePanel(PanelStates panelState)
     {
-        UIPanel panel = null;
+        UIPanel panel = PanelOf(panelState);
+        panel.gameObject.SetActive(true);
 
         switch (panelState)
         {
             case PanelStates.Intro:
-                _introPanel.gameObject.SetActive(true);
                 _introPanel.PlayIntro();
-                panel = _introPanel.panel;
-                break;
-
-            case PanelStates.Title:
-                _titlePanel.gameObject.SetActive(true);
-                panel = _titlePanel.panel;
                 break;
 
             case PanelStates.PlayerCreation:
-                _playerCreationPanel.gameObject.SetActive(true);
                 if (!_playerCreationPanel.set)
                     _playerCreationPanel.SetPanel();
-                panel = _playerCreationPanel.panel;
                 break;
 
             case PanelStates.TeamSelect:
-                _teamSelectPanel.gameObject.SetActive(true);
                 if (!_teamSelectPanel.set)
                     _teamSelectPanel.SetPanel();
-                panel = _teamSelectPanel.panel;
-                break;
-
-            case PanelStates.Credits:
-                _creditsPanel.gameObject.SetActive(true);
-                panel = _creditsPanel.panel;
                 break;
 
             case PanelStates.Options:
-                _optionsPanel.gameObject.SetActive(true);
                 _optionsPanel.SetPanel();
-                panel = _optionsPanel.panel;
-                break;
-
-            case PanelStates.TutorialSelect:
-                _tutorialSelectPanel.gameObject.SetActive(true);
-                panel = _tutorialSelectPanel.panel;
                 break;
         }
 
-        if (panel != null)
-        {
-            _tweenEnable = DOTween.To(() => panel.alpha, x => panel.alpha = x, 1, 0.5f);
-            _tweenEnable.Play();
-        }
+        _tweenEnable = DOTween.To(() => panel.alpha, x => panel.alpha = x, 1, 0.5f);
+        _tweenEnable.Play();
         _panelState = panelState;
     }
 
@@ -175,55 +150,29 @@ public class UI_Start : AbstractUI
         {
             _panelState = PanelStates.None;
 
-            GameObject panelObject = null;
-            UIPanel panel = null;
-
-            switch (panelState)
+            UIPanel panel = PanelOf(panelState);
+            _tweenDisable = DOTween.To(() => panel.alpha, x => panel.alpha = x, 0, 0.5f).OnComplete(() =>
             {
-                case PanelStates.Intro:
-                    panelObject = _introPanel.gameObject;
-                    panel = _introPanel.panel;
-                    break;
+                panel.gameObject.SetActive(false);
+            });
+            _tweenDisable.Play();
+        }
+    }
 
-                case PanelStates.Title:
-                    panelObject = _titlePanel.gameObject;
-                    panel = _titlePanel.panel;
-                    break;
-
-                case PanelStates.PlayerCreation:
-                    panelObject = _playerCreationPanel.gameObject;
-                    panel = _playerCreationPanel.panel;
-                    break;
-
-                case PanelStates.TeamSelect:
-                    panelObject = _teamSelectPanel.gameObject;
-                    panel = _teamSelectPanel.panel;
-                    break;
-
-                case PanelStates.Credits:
-                    panelObject = _creditsPanel.gameObject;
-                    panel = _creditsPanel.panel;
-                    break;
-
-                case PanelStates.Options:
-                    panelObject = _optionsPanel.gameObject;
-                    panel = _optionsPanel.panel;
-                    break;
-
-                case PanelStates.TutorialSelect:
-                    panelObject = _tutorialSelectPanel.gameObject;
-                    panel = _tutorialSelectPanel.panel;
-                    break;
-            }
-
-            if (panel != null)
-            {
-                _tweenDisable = DOTween.To(() => panel.alpha, x => panel.alpha = x, 0, 0.5f).OnComplete(() =>
-                {
-                    panelObject.SetActive(false);
-                });
-                _tweenDisable.Play();
-            }
+    /// <summary>
+    /// The fading panel of each state; it sits on the panel's own object.
+    /// </summary>
+    private UIPanel PanelOf(PanelStates panelState)
+    {
+        switch (panelState)
+        {
+            case PanelStates.Intro: return _introPanel.panel;
+            case PanelStates.Title: return _titlePanel.panel;
+            case PanelStates.PlayerCreation: return _playerCreationPanel.panel;
+            case PanelStates.TeamSelect: return _teamSelectPanel.panel;
+            case PanelStates.Credits: return _creditsPanel.panel;
+            case PanelStates.Options: return _optionsPanel.panel;
+            default: return _tutorialSelectPanel.panel;
         }
     }
     #endregion
