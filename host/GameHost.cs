@@ -185,10 +185,11 @@ public class GameHost
                 return Camera.main.WorldToScreenPoint(Visible(tile));
             case "object":
             case "ui":
-                string[] parts = words[1].Split('@');
+                // the name is the rest of the line: object names may hold spaces
+                string[] parts = string.Join(" ", words.Skip(1)).Split('@');
                 int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
                 GameObject go = Engine.objects.Where(g => g.activeInHierarchy && g.name == parts[0]).Skip(n - 1).FirstOrDefault();
-                if (go == null) throw new ArgumentException("no active object " + words[1]);
+                if (go == null) throw new ArgumentException("no active object " + parts[0]);
                 Camera cam = words[0] == "ui" ? UIManager.instance.uiCamera.cachedCamera : Camera.main;
                 return cam.WorldToScreenPoint(Centre(go));
             default:

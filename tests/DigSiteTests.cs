@@ -43,7 +43,7 @@ public class DigSiteTests
     public void DigSite_StartPanel_Walk_And_SwitchCharacters()
     {
         string[] s = Play.Screens(Run(Save(), new[] { "show", "press Panel_DigStart.StartDig", "wait 1", "click tile 1 1", "wait 3", "show",
-            "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show" }));
+            "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show", "click object Character- Amir Grant", "wait 1", "show" }));
         Assert.Contains("panel: Panel_DigStart", s[0]);
         Assert.Contains("label digSiteTitle: Dig Site: Red Gully", s[0]);
         Assert.Contains("label digSiteInfo: Era: Middle Permian", s[0]);
@@ -57,6 +57,7 @@ public class DigSiteTests
         Assert.DoesNotContain("panel: Panel_DigStart", s[1]);
         Assert.Contains("Ann Lee (Paleontologist) tile 1,1 Move [active]", s[1]);
         Assert.Contains("Bram Grant (Paleoecologist) tile 1,0 Move [active]", s[2]);
+        Assert.Contains("Amir Grant (Geochemist) tile 2,0 Move [active]", s[3]);
     }
 
     [Fact]
