@@ -154,7 +154,8 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Shows the character on the HUD. In the dig site the dig popup is up only while the active
-    /// character stands in Move; any other state, or another character, puts it away.
+    /// character stands in Move; any other state, or another character, puts it away. Back in
+    /// Move, a dig is over, so its cancel popup goes too.
     /// </summary>
     public void SetCharacterUI(Character character)
     {
@@ -162,7 +163,9 @@ public class UIManager : MonoBehaviour
 
         if (_currentUI == _digSiteUI)
         {
-            _digSiteUI.ToggleDigPopup(character == GameManager.instance.activeCharacter && character.state == Character.CharacterStates.Move);
+            bool moving = character == GameManager.instance.activeCharacter && character.state == Character.CharacterStates.Move;
+            _digSiteUI.ToggleDigPopup(moving);
+            if (moving) _digSiteUI.ToggleCancelDigPopup(false);
         }
     }
 

@@ -69,6 +69,9 @@ public class DigSiteTests
         Assert.DoesNotContain("find:", s[0]);
         Assert.Contains("find: Dicynodon (Animal) at 4,2", s[1]);
         Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Move [active]", s[1]);
+        // the cancel button is up while she works and gone once the dig is over
+        Assert.Contains("label cancelLabel: Cancel", s[0]);
+        Assert.DoesNotContain("label cancelLabel: Cancel", s[1]);
         Assert.Contains("tile 3,2 Select [active]", s[2]);
         Assert.Contains("tile 3,2 Move [active]", s[3]);
     }
