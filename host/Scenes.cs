@@ -261,6 +261,12 @@ public static class Scenes
             Toggle(t, 5, () => t.SelectTab(UIToggle.current.value));
         });
         Filler.Fill(team);
+        // Submit: a click on the button submits the team; its collider is off while NOT READY.
+        Panel_TeamSelect_Button submit = (Panel_TeamSelect_Button)Filler.Get(team, "_button");
+        submit.name = "submitButton";
+        submit.transform.localPosition = new Vector3(400, -250, 0);
+        ((BoxCollider2D)Filler.Get(submit, "_col")).size = new Vector2(200, 60);
+        EventDelegate.Add(((UIButton)Filler.Get(submit, "_button")).onClick, team.SubmitMembers);
         Filler.Set(Filler.Get(team, "_floraSelect"), "_type", Specimen.Types.Plant);
         Filler.Set(Filler.Get(team, "_faunaSelect"), "_type", Specimen.Types.Animal);
         Filler.Set(Filler.Get(team, "_mineralSelect"), "_type", Specimen.Types.Rock);

@@ -68,7 +68,7 @@ public static class Show
         foreach (MonoBehaviour panel in Engine.objects.SelectMany(g => g.GetComponents<MonoBehaviour>()))
         {
             string type = panel.GetType().Name;
-            if ((type.StartsWith("Panel_") || type.StartsWith("Popup_")) && !type.Substring(6).Contains("_") && Visible(panel))
+            if ((type.StartsWith("Panel_") || type.StartsWith("Popup_")) && (!type.Substring(6).Contains("_") || panel is Panel_Tutorial_Select) && Visible(panel))
                 s.AppendLine("panel: " + type);
             // the player-creation preview: the body shown and its hair
             if (panel is Panel_PlayerCreation && Visible(panel))

@@ -383,10 +383,8 @@ public class Panel_TeamSelect : MonoBehaviour
 			{
 				GameManager.instance.SetTeamMembers(_members.ToArray());
 
-				// The stage is set before the transition.
-				Welbevio.gameStage = GameStages.Cutscene;
-
-				Welbevio.instance.TransitionToCutscene("Intro_DigSite");
+				// The saved team goes on to the tutorial choice, which starts the dig.
+				UIManager.instance.startUI.EnablePanel(UI_Start.PanelStates.TutorialSelect);
 			}
 		}
 	}

@@ -11,8 +11,8 @@ public class Panel_Tutorial_Select : MonoBehaviour
 
 
 	/// <summary>
-	/// Both choices set the stage before starting the transition. Playing the tutorial opens the
-	/// same intro cutscene used after team submission.
+	/// Opened once the team is submitted. Both choices set the stage before starting the
+	/// transition. Playing the tutorial opens the dig-site intro cutscene.
 	/// </summary>
 	public void PlayTutorial()
 	{

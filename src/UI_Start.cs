@@ -50,6 +50,7 @@ public class UI_Start : AbstractUI
     #region abstractMethods
     /// <summary>
     /// Every panel is left inactive at alpha 0, so its first open fades it in from transparent.
+    /// The start screen then begins with the intro logos, which open the title themselves.
     /// </summary>
     public override void SetUI()
     {
@@ -70,6 +71,8 @@ public class UI_Start : AbstractUI
         _tutorialSelectPanel.gameObject.SetActive(false);
 
         _panelState = PanelStates.None;
+
+        StartUI();
     }
 
     /// <summary>

@@ -146,7 +146,7 @@ public class CutsceneTests
         Assert.Contains("scene: Tutorial_Office  stage: Cutscene", loaded);
         Assert.Contains("label dialogueLabel: Every expedition starts at the pegboard, Ann.", loaded);
         Assert.Contains("character: Advisor (Paleontologist) tile 0,1", loaded);
-        string resumed = Play.LastScreen(Play.Run(save, "wait 2", "press Panel_Title.BeginGame", "wait 7", "show"));
+        string resumed = Play.LastScreen(Play.Run(save, Play.Title, "press Panel_Title.BeginGame", "wait 7", "show"));
         Assert.Contains("scene: Tutorial_Office  stage: Cutscene", resumed);
     }
 

@@ -10,7 +10,7 @@ public class DigSiteTests
 {
     private static readonly string[] ToDigSite =
     {
-        "wait 2", "press Panel_Title.BeginGame", "wait 4", "press Placeable_Pegboard.Interact", "wait 2",
+        Play.Title, "press Panel_Title.BeginGame", "wait 4", "press Placeable_Pegboard.Interact", "wait 2",
         "toggle Panel_LocationSelect_Location_Option on", "wait 1", "toggle Panel_LocationSelect_DigSite_Option on", "wait 1",
         "press Panel_LocationSelect.SubmitDigSite", "wait 5",
     };

@@ -14,7 +14,7 @@ public class OfficeTests
     /// <summary>Begins the saved game from the title into the office, then plays the commands.</summary>
     private static string Office(params string[] commands)
     {
-        return Play.Run(Play.CopySave(Play.OfficeSave.Value), new[] { "wait 2", "press Panel_Title.BeginGame", "wait 4" }.Concat(commands).ToArray());
+        return Play.Run(Play.CopySave(Play.OfficeSave.Value), new[] { Play.Title, "press Panel_Title.BeginGame", "wait 4" }.Concat(commands).ToArray());
     }
 
     [Fact]
@@ -23,7 +23,7 @@ public class OfficeTests
         string[] s = Play.Screens(Office("show", "click tile 2 2", "wait 2", "show",
             "key W", "key D", "key R", "show",
             "mouse down 640 360", "mouse move 3000 -3000", "mouse up 3000 -3000", "show",
-            "press UI_Office.Quit", "wait 4", "show", "press Panel_Title.BeginGame", "wait 4", "show"));
+            "press UI_Office.Quit", "wait 3", Play.Title, "show", "press Panel_Title.BeginGame", "wait 4", "show"));
         string room = s[0];
         Assert.Contains("scene: Office  stage: MainGameplay", room);
         Assert.Contains("label name: Ann Lee", room);
@@ -97,7 +97,7 @@ public class OfficeTests
         // LastPeriod by the end period.
         string save = Play.CopySave(Play.OfficeSave.Value, t => Regex.Replace(t,
             "(\"name\":\"(Glossopteris|Dimetrodon|Thrinaxodon|Quartz)\"[^}]*\"completeness\":)0", "${1}40"));
-        string[] s = Play.Screens(Play.Run(save, "wait 2", "press Panel_Title.BeginGame", "wait 4",
+        string[] s = Play.Screens(Play.Run(save, Play.Title, "press Panel_Title.BeginGame", "wait 4",
             "click object Placeable_Bookshelf(Clone)", "wait 3", "show",
             "press Panel_FossilTimeline.ToggleFlora false", "show", "press Panel_FossilTimeline.ToggleFlora true",
             "press Panel_FossilTimeline_Grid.EditSortBy true LastPeriod", "show",

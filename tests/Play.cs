@@ -40,11 +40,14 @@ public static class Play
         return text;
     }
 
+    /// <summary>At launch the intro's two logos play, then the title opens (about 8.8 s in) and fades in.</summary>
+    public const string Title = "wait 10";
+
     /// <summary>A new player, Ann Lee (She/Her, occupation toggle 1 Paleontologist, 3 Paleobotanist or 5 Geologist),
     /// through body type and the four colours (the last from the hue picker), ready to submit.</summary>
     public static string[] CreatePlayer(int occupation = 1) => new[]
     {
-        "wait 2", "press Panel_Title.BeginGame", "wait 1",
+        Title, "press Panel_Title.BeginGame", "wait 1",
         "press Panel_PlayerCreation.SetName Ann Lee",
         "press Panel_PlayerCreation.SetPronoun She/Her true",
         "toggle Panel_PlayerCreation_Occupation@" + occupation + " on",
@@ -85,19 +88,22 @@ public static class Play
         };
     }
 
-    /// <summary>A new player and team, submitted: the team is saved and the dig-site tutorial loads.</summary>
+    /// <summary>Team select's Submit button clicked: the team is saved and the tutorial choice opens.</summary>
+    public static readonly string[] SubmitTeam = { "click ui submitButton", "wait 1" };
+
+    /// <summary>A new player and team, submitted, and the tutorial played: the dig-site tutorial loads.</summary>
     public static string[] NewTeam(int occupation = 1)
     {
-        return CreatePlayer(occupation).Concat(SubmitPlayer).Concat(PickTeam(occupation))
-            .Concat(new[] { "press Panel_TeamSelect.SubmitMembers", "wait 4" }).ToArray();
+        return CreatePlayer(occupation).Concat(SubmitPlayer).Concat(PickTeam(occupation)).Concat(SubmitTeam)
+            .Concat(new[] { "press Panel_Tutorial_Select.PlayTutorial", "wait 4" }).ToArray();
     }
 
     /// <summary>A save of a player and team who skipped the tutorial into the office (stage MainGameplay).</summary>
     public static readonly Lazy<string> OfficeSave = new Lazy<string>(() =>
     {
         string save = NewSave();
-        Run(save, NewTeam());
-        Run(save, "wait 2", "press UI_Start.EnablePanel TutorialSelect", "wait 1", "press Panel_Tutorial_Select.SkipTutorial", "wait 4");
+        Run(save, CreatePlayer().Concat(SubmitPlayer).Concat(PickTeam()).Concat(SubmitTeam)
+            .Concat(new[] { "press Panel_Tutorial_Select.SkipTutorial", "wait 4" }).ToArray());
         return save;
     });
 

@@ -9,9 +9,9 @@ public class SaveTests
     // Two candidates dragged onto the plant and rock slots.
     private static readonly string[] PickTeam = Play.PickTeam();
 
-    private static readonly string[] SubmitTeam = { "press Panel_TeamSelect.SubmitMembers", "wait 4", "show" };
-    private static readonly string[] Begin = { "wait 3", "press Panel_Title.BeginGame", "wait 5", "show" };
-    private static readonly string[] DeleteData = { "wait 3", "press Panel_Title.ShowOptions", "wait 1", "press Panel_Options.DeleteData", "press Panel_Options.ClosePanel", "wait 1" };
+    private static readonly string[] SubmitTeam = Play.SubmitTeam.Concat(new[] { "press Panel_Tutorial_Select.PlayTutorial", "wait 4", "show" }).ToArray();
+    private static readonly string[] Begin = { Play.Title, "press Panel_Title.BeginGame", "wait 5", "show" };
+    private static readonly string[] DeleteData = { Play.Title, "press Panel_Title.ShowOptions", "wait 1", "press Panel_Options.DeleteData", "press Panel_Options.ClosePanel", "wait 1" };
 
     private static string[] Cmds(params string[][] parts) => parts.SelectMany(p => p).ToArray();
 
@@ -37,7 +37,7 @@ public class SaveTests
     public void OfficeStagePeriodAndLastCutsceneSurviveRestarts()
     {
         string save = Play.NewSave();
-        Play.Run(save, Cmds(CreatePlayer, PickTeam, new[] { "press UI_Start.EnablePanel TutorialSelect", "wait 1", "press Panel_Tutorial_Select.SkipTutorial", "wait 4" }));
+        Play.Run(save, Cmds(CreatePlayer, PickTeam, Play.SubmitTeam, new[] { "press Panel_Tutorial_Select.SkipTutorial", "wait 4" }));
 
         // The office with the saved player; the post-dig cutscene speaks of the saved period and
         // moves it on.

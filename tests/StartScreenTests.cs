@@ -22,26 +22,26 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void TitleCreditsOptionsIntroAndQuit()
+    public void IntroThenTitleCreditsOptionsAndQuit()
     {
-        string[] s = Play.Screens(Play.Run(Play.NewSave(), "wait 3",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), "wait 3", "show", "wait 4", "show", "wait 3", "show",
             "press Panel_Title.PlayCredits", "wait 1", "show",
             "press Panel_Credits.GoBack", "wait 1", "show",
             "press Panel_Title.ShowOptions", "wait 1", "show",
             "press Panel_Options.ClosePanel", "wait 1", "show",
-            "press UI_Start.StartUI", "wait 3", "show", "wait 4", "show", "wait 3", "show",
             "press Panel_Title.Quit", "show"));
         Assert.Equal(7, s.Length);
-        Assert.Contains("panel: Panel_Credits", s[0]);
-        Assert.Contains("panel: Panel_Title", s[1]);
-        Assert.Contains("panel: Panel_Options", s[2]);
-        Assert.Contains("panel: Panel_Title", s[3]);
-        Assert.Contains("panel: Panel_Intro", s[4]);
-        Assert.Contains("label logo: fenveRex logo", s[4]);
-        Assert.Contains("label logo: nsf logo", s[5]);
-        Assert.DoesNotContain("fenveRex", s[5]);
+        Assert.Contains("panel: Panel_Intro", s[0]);
+        Assert.Contains("label logo: fenveRex logo", s[0]);
+        Assert.DoesNotContain("panel: Panel_Title", s[0]);
+        Assert.Contains("label logo: nsf logo", s[1]);
+        Assert.DoesNotContain("fenveRex", s[1]);
+        Assert.Contains("panel: Panel_Title", s[2]);
+        Assert.DoesNotContain("panel: Panel_Intro", s[2]);
+        Assert.Contains("panel: Panel_Credits", s[3]);
+        Assert.Contains("panel: Panel_Title", s[4]);
+        Assert.Contains("panel: Panel_Options", s[5]);
         Assert.Contains("panel: Panel_Title", s[6]);
-        Assert.DoesNotContain("panel: Panel_Intro", s[6]);
     }
 
     [Fact]
@@ -69,7 +69,7 @@ public class StartScreenTests
     [Fact]
     public void NextAndSubmitShowOnlyWhenTheirFieldsAreSet()
     {
-        string[] s = Play.Screens(Play.Run(Play.NewSave(), "wait 2", "press Panel_Title.BeginGame", "wait 1",
+        string[] s = Play.Screens(Play.Run(Play.NewSave(), Play.Title, "press Panel_Title.BeginGame", "wait 1",
             "press Panel_PlayerCreation.SetName Ann Lee", "press Panel_PlayerCreation.SetPronoun She/Her true", "show",
             "press Panel_PlayerCreation.NextPage", "wait 1", "show",
             "toggle Panel_PlayerCreation_Occupation on", "show",
@@ -103,24 +103,24 @@ public class StartScreenTests
     }
 
     [Fact]
-    public void TeamSubmitStartsTheTutorialAndTheSaveResumesIt()
+    public void TeamSubmitOffersTheTutorialWhosePlayStartsItAndTheSaveResumesIt()
     {
         string save = Play.NewSave();
-        string[] s = Play.Screens(Play.Run(save, With(_teamReady, "show", "press Panel_TeamSelect.SubmitMembers", "wait 4", "show")));
+        string[] s = Play.Screens(Play.Run(save, With(_teamReady, "show", "click ui submitButton", "wait 1", "show",
+            "press Panel_Tutorial_Select.PlayTutorial", "wait 4", "show")));
         Assert.Contains("label readyLabel: READY", s[0]);
         Assert.Contains("label memberAmountLabel: (3 out of 3 members)", s[0]);
-        Assert.Contains("scene: Intro_DigSite  stage: Cutscene", s[1]);
-        Assert.Contains("character: Bram Grant (Paleoecologist)", s[1]);
-        Assert.Contains("character: Amir Grant (Geochemist)", s[1]);
+        Assert.Contains("panel: Panel_Tutorial_Select", s[1]);
+        Assert.Contains("label playButton: Play tutorial", s[1]);
+        Assert.Contains("label skipButton: Skip tutorial", s[1]);
+        Assert.DoesNotContain("panel: Panel_TeamSelect", s[1]);
+        Assert.Contains("scene: Intro_DigSite  stage: Cutscene", s[2]);
+        Assert.Contains("character: Bram Grant (Paleoecologist)", s[2]);
+        Assert.Contains("character: Amir Grant (Geochemist)", s[2]);
 
-        string resumed = Play.LastScreen(Play.Run(save, "wait 3", "press Panel_Title.BeginGame", "wait 4", "show"));
+        string resumed = Play.LastScreen(Play.Run(save, Play.Title, "press Panel_Title.BeginGame", "wait 4", "show"));
         Assert.Contains("scene: Intro_DigSite  stage: Cutscene", resumed);
         Assert.Contains("character: Bram Grant (Paleoecologist)", resumed);
-
-        string played = Play.LastScreen(Play.Run(save, "wait 3", "press UI_Start.EnablePanel TutorialSelect", "wait 1",
-            "press Panel_Tutorial_Select.PlayTutorial", "wait 4", "show"));
-        Assert.Contains("scene: Intro_DigSite  stage: Cutscene", played);
-        Assert.Contains("character: Amir Grant (Geochemist)", played);
     }
 
     [Fact]
@@ -136,7 +136,10 @@ public class StartScreenTests
             "toggle Panel_TeamSelect_Occupation_Select@2 on", "wait 1",
             "dragdrop Panel_TeamSelect_Option@2 Panel_TeamSelect_SelectedArea@1",
             "dragdrop Panel_TeamSelect_Option@3 Panel_TeamSelect_SelectedArea@1", "show",
-            "press Panel_TeamSelect.SubmitMembers", "wait 4", "show")));
+            // Submit while NOT READY does nothing, and a later click once ready still submits
+            "click ui submitButton", "wait 4", "show",
+            "toggle Panel_TeamSelect_Occupation_Select@4 on", "wait 1",
+            "dragdrop Panel_TeamSelect_Option@3 Panel_TeamSelect_SelectedArea@3", "click ui submitButton", "wait 1", "show")));
         Assert.Contains("label occupationDescriptionLabel: Pieces together", s[0]);
         Assert.Equal(3, Lines(s[0]).Count(l => l == "label occupationLabel: Paleoecologist"));
         Assert.Contains("label occupationDescriptionLabel: Studies the bones", s[1]);
@@ -147,19 +150,20 @@ public class StartScreenTests
         Assert.Equal(3, Lines(s[2]).Count(l => l == "label occupationLabel: Paleoecologist"));
         Assert.Contains("scene: Start", s[3]);
         Assert.Contains("panel: Panel_TeamSelect", s[3]);
+        Assert.Contains("panel: Panel_Tutorial_Select", s[4]);
     }
 
     [Fact]
     public void SkipTutorialGoesToTheOfficeAndTheSaveResumesThere()
     {
         string save = Play.NewSave();
-        string[] s = Play.Screens(Play.Run(save, With(_teamReady, "press UI_Start.EnablePanel TutorialSelect", "wait 1", "show",
+        string[] s = Play.Screens(Play.Run(save, With(_teamReady, "click ui submitButton", "wait 1", "show",
             "press Panel_Tutorial_Select.SkipTutorial", "wait 4", "show")));
         Assert.Contains("label skipButton: Skip tutorial", s[0]);
         Assert.Contains("scene: Office  stage: MainGameplay", s[1]);
         Assert.Contains("character: Ann Lee (Paleontologist)", s[1]);
 
-        string resumed = Play.LastScreen(Play.Run(save, "wait 3", "press Panel_Title.BeginGame", "wait 4", "show"));
+        string resumed = Play.LastScreen(Play.Run(save, Play.Title, "press Panel_Title.BeginGame", "wait 4", "show"));
         Assert.Contains("scene: Office  stage: MainGameplay", resumed);
     }
 
@@ -168,7 +172,7 @@ public class StartScreenTests
     {
         string save = Play.NewSave();
         Play.Run(save, With(_created, "press Panel_PlayerCreation.Submit", "wait 1"));
-        string[] s = Play.Screens(Play.Run(save, "wait 3", "press Panel_Title.ShowOptions", "wait 1", "show",
+        string[] s = Play.Screens(Play.Run(save, Play.Title, "press Panel_Title.ShowOptions", "wait 1", "show",
             "press Panel_Options.ResolutionUp", "press Panel_Options.ResolutionUp", "show",
             "press Panel_Options.ResolutionDown", "press Panel_Options.ResolutionDown", "press Panel_Options.ResolutionDown", "show",
             "toggle UIToggle on", "press Panel_Options.ConfirmSettings", "press Panel_Options.ClosePanel", "wait 1", "show",
@@ -184,7 +188,7 @@ public class StartScreenTests
         Assert.Contains("on: fullscreenToggle", s[4]);
         Assert.Contains("panel: Panel_PlayerCreation", s[5]);
 
-        string next = Play.LastScreen(Play.Run(save, "wait 3", "press Panel_Title.BeginGame", "wait 1", "show"));
+        string next = Play.LastScreen(Play.Run(save, Play.Title, "press Panel_Title.BeginGame", "wait 1", "show"));
         Assert.Contains("panel: Panel_PlayerCreation", next);
     }
 }

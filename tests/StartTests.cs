@@ -6,11 +6,11 @@ public class StartTests
     public void NewPlayerReachesTitleWithDataFromFiles()
     {
         string save = Play.NewSave();
-        string title = Play.LastScreen(Play.Run(save, "wait 3", "show"));
+        string title = Play.LastScreen(Play.Run(save, Play.Title, "show"));
         Assert.Contains("scene: Start", title);
         Assert.Contains("panel: Panel_Title", title);
 
-        string creation = Play.LastScreen(Play.Run(save, "wait 3", "press Panel_Title.BeginGame", "wait 1", "show"));
+        string creation = Play.LastScreen(Play.Run(save, Play.Title, "press Panel_Title.BeginGame", "wait 1", "show"));
         Assert.Contains("panel: Panel_PlayerCreation", creation);
         Assert.Contains("label titleLabel: Geochemist", creation);
     }

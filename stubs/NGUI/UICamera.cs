@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICamera: marks a camera that sees the UI. The pointer is over the UI when
 // a 2D point test through such a camera, at Input.mousePosition, finds a collider on the UI
-// layer (5) of a widget that is seen (enabled, not faded out).
+// layer (5) of a widget that is seen (enabled, not faded out). A press and release of the primary
+// button over the same UI object clicks it: the object gets the OnClick message.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ public class UICamera : MonoBehaviour
     private static List<UICamera> _cameras = new List<UICamera>();
 
     private Camera _camera;
+    private GameObject _pressed;
 
     public Camera cachedCamera
     {
@@ -54,6 +56,22 @@ public class UICamera : MonoBehaviour
     private void Awake()
     {
         _cameras.Add(this);
+    }
+
+    private void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            _pressed = hoveredObject;
+        }
+        else if (_pressed != null && !Input.GetMouseButton(0))
+        {
+            if (hoveredObject == _pressed)
+            {
+                _pressed.SendMessage("OnClick");
+            }
+            _pressed = null;
+        }
     }
 
     private void OnDestroy()
