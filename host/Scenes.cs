@@ -282,7 +282,7 @@ public static class Scenes
         Filler.Set(office, "_locationSelectPanel", select);
         // The flags and the site cards are toggle groups; a flag's toggle selects its location.
         Children<Panel_LocationSelect_Location_Option>(select, "_locationOptions", 8, (o, i) => Toggle(o, 6, o.SelectOption));
-        Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 3, (o, i) => o.uiToggle.group = 7);
+        Children<Panel_LocationSelect_DigSite_Option>(select, "_digSiteOptions", 2, (o, i) => o.uiToggle.group = 7);
         Filler.Fill(select);
 
         Panel_FossilTimeline timeline = Filler.Child<Panel_FossilTimeline>(office.transform, "FossilTimeline", false);

@@ -65,29 +65,33 @@ public class OfficeTests
     public void LocationSelectShowsTheSitesOfAFlagAndLoadsThePickedSite()
     {
         string[] s = Play.Screens(Office("click object Placeable_Pegboard(Clone)", "wait 3", "show",
-            "toggle Panel_LocationSelect_Location_Option@2 on", "wait 1.5", "show",
             "toggle Panel_LocationSelect_Location_Option@1 on", "wait 1.5", "show",
+            "toggle Panel_LocationSelect_Location_Option@2 on", "wait 1.5", "show",
             "toggle Panel_LocationSelect_DigSite_Option@2 on", "wait 1", "press Panel_LocationSelect.SubmitDigSite", "wait 4", "show"));
         // Middle Permian, the period reached, offers its two locations and no other.
         Assert.Contains("flag: locationOptions0", s[0]);
         Assert.Contains("flag: locationOptions1", s[0]);
         Assert.Equal(2, s[0].Split("flag: ").Length - 1);
 
-        Assert.Contains("flag: locationOptions1 selected", s[1]);
-        Assert.Contains("label titleLabel: Ural Foreland", s[1]);
-        Assert.Contains("label nameLabel: Dig Site River Bend", s[1]);
-        Assert.Contains("label informationLabel: Artifact Amount: 30% / Era: Middle Permian", s[1]);
+        Assert.Contains("flag: locationOptions0 selected", s[1]);
+        Assert.Contains("label titleLabel: Karoo Basin", s[1]);
+        Assert.Contains("label nameLabel: Dig Site Red Gully", s[1]);
+        Assert.Contains("label informationLabel: Artifact Amount: 25% / Era: Middle Permian", s[1]);
+        Assert.Contains("label nameLabel: Dig Site Dry Creek", s[1]);
+        Assert.Contains("label informationLabel: Artifact Amount: 50% / Era: Middle Permian", s[1]);
 
-        Assert.Contains("flag: locationOptions0 selected", s[2]);
-        Assert.DoesNotContain("flag: locationOptions1 selected", s[2]);
-        Assert.Contains("label titleLabel: Karoo Basin", s[2]);
-        Assert.Contains("label nameLabel: Dig Site Red Gully", s[2]);
-        Assert.Contains("label informationLabel: Artifact Amount: 25% / Era: Middle Permian", s[2]);
-        Assert.Contains("label nameLabel: Dig Site Dry Creek", s[2]);
-        Assert.Contains("label informationLabel: Artifact Amount: 50% / Era: Middle Permian", s[2]);
+        // the other location's cards show its own sites only
+        Assert.Contains("flag: locationOptions1 selected", s[2]);
+        Assert.DoesNotContain("flag: locationOptions0 selected", s[2]);
+        Assert.Contains("label titleLabel: Ural Foreland", s[2]);
+        Assert.Contains("label nameLabel: Dig Site River Bend", s[2]);
+        Assert.Contains("label informationLabel: Artifact Amount: 30% / Era: Middle Permian", s[2]);
+        Assert.Contains("label nameLabel: Dig Site Pine Ridge", s[2]);
+        Assert.DoesNotContain("Red Gully", s[2]);
+        Assert.DoesNotContain("Dry Creek", s[2]);
 
         Assert.Contains("scene: DigSite", s[3]);
-        Assert.Contains("label digSiteTitle: Dig Site: Dry Creek", s[3]);
+        Assert.Contains("label digSiteTitle: Dig Site: Pine Ridge", s[3]);
     }
 
     [Fact]
