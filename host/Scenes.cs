@@ -175,6 +175,12 @@ public static class Scenes
         Filler.Set(overall, "_panel", Filler.Child<UIPanel>(rootObject.transform, "Fade"));
         Filler.Fill(overall);
         Filler.Set(overall.tooltipPanel, "_tooltipJsonPath", "Tooltips.json");
+        // The HUD's widget, which SetCharacterInfo shows or hides, holds the name and occupation.
+        HUD_CharacterInfo hud = overall.characterInfoHUD;
+        UIWidget info = Filler.Child<UIWidget>(hud.transform, "widget");
+        foreach (string field in new[] { "_name", "_occupation" })
+            ((Component)Filler.Get(hud, field)).transform.SetParent(info.transform, false);
+        Filler.Set(hud, "_widget", info);
         UI_Dialogue dialogue = overall.dialoguePanel;
         foreach (UI_Dialogue_Choice choice in new[] { (UI_Dialogue_Choice)Filler.Get(dialogue, "_choiceBox1"), (UI_Dialogue_Choice)Filler.Get(dialogue, "_choiceBox2") })
             Filler.Set(choice, "_uiButton", choice.gameObject.AddComponent<UIButton>());
@@ -389,6 +395,10 @@ public static class Scenes
         Panel_DigStart start = Filler.Child<Panel_DigStart>(dig.transform, "DigStart", false);
         Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 3);
         Filler.Fill(start);
+        // its backdrop covers the screen, so the pointer is over the UI while the panel is up
+        UIWidget backdrop = Filler.Child<UIWidget>(start.transform, "backdrop");
+        backdrop.gameObject.AddComponent<BoxCollider2D>();
+        backdrop.SetDimensions(Screen.width, Screen.height);
         ((UILabel)Filler.Get(start, "_digSiteInfo")).text = "Era: [INSERT]";
         Filler.Set(dig, "_digStartPanel", start);
 

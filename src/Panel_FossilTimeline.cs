@@ -49,10 +49,11 @@ public class Panel_FossilTimeline : MonoBehaviour {
                 if (specimen.completeness > 0 && _specimensInTimeline.Find( x => x.specimen.name == specimen.name) == null)
                 {
                     Panel_FossilTimeline_Specimen spm = Instantiate(_specimenPrefab);
+                    // The specimen is set first: a grid with its custom sort orders by it on AddChild.
+                    spm.SetSpecimen(specimen);
                     _grid.AddChild(spm.transform);
                     // Reset after parenting, as AddChild can leave the instance at another scale.
                     spm.transform.localScale = Vector3.one;
-                    spm.SetSpecimen(specimen);
                     _specimensInTimeline.Add(spm);
                 }
             }

@@ -153,9 +153,10 @@ public class UIManager : MonoBehaviour
     #region Character
 
     /// <summary>
-    /// Shows the character on the HUD. In the dig site the dig popup is up only while the active
-    /// character stands in Move; any other state, or another character, puts it away. Back in
-    /// Move, a dig is over, so its cancel popup goes too.
+    /// Shows the character on the HUD. In the dig site the popups follow that character.
+    /// SetActiveCharacter calls this before the character becomes active and is put in Move, so
+    /// then they follow it once the switch is done. A cutscene's tutorial brings the dig popup up
+    /// by a walk, so there a switch puts it away.
     /// </summary>
     public void SetCharacterUI(Character character)
     {
@@ -163,10 +164,34 @@ public class UIManager : MonoBehaviour
 
         if (_currentUI == _digSiteUI)
         {
-            bool moving = character == GameManager.instance.activeCharacter && character.state == Character.CharacterStates.Move;
-            _digSiteUI.ToggleDigPopup(moving);
-            if (moving) _digSiteUI.ToggleCancelDigPopup(false);
+            if (character == GameManager.instance.activeCharacter)
+                SetDigPopups(character);
+            else if (Welbevio.gameStage == GameStages.MainGameplay)
+                StartCoroutine(SetDigPopupsWhenActive(character));
+            else
+                _digSiteUI.ToggleDigPopup(false);
         }
+    }
+
+    private IEnumerator SetDigPopupsWhenActive(Character character)
+    {
+        yield return null;
+
+        if (character == GameManager.instance.activeCharacter)
+            SetDigPopups(character);
+    }
+
+    /// <summary>
+    /// The dig popup is up while the character stands in Move. The cancel popup, which the dig
+    /// popup opens, stays only while it selects or works.
+    /// </summary>
+    private void SetDigPopups(Character character)
+    {
+        Character.CharacterStates state = character.state;
+        _digSiteUI.ToggleDigPopup(state == Character.CharacterStates.Move);
+
+        if (state != Character.CharacterStates.Select && state != Character.CharacterStates.Work)
+            _digSiteUI.ToggleCancelDigPopup(false);
     }
 
     #endregion

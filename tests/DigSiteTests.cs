@@ -42,38 +42,50 @@ public class DigSiteTests
     [Fact]
     public void DigSite_StartPanel_Walk_And_SwitchCharacters()
     {
-        string[] s = Play.Screens(Run(Save(), new[] { "show", "press Panel_DigStart.StartDig", "wait 1", "click tile 1 1", "wait 3", "show",
-            "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show", "click object Character- Amir Grant", "wait 1", "show" }));
+        string[] s = Play.Screens(Run(Save(), new[] { "show", "click tile 1 1", "wait 3", "show", "press Panel_DigStart.StartDig", "wait 1", "show",
+            "click tile 1 1", "wait 3", "show", "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show", "click object Character- Amir Grant", "wait 1", "show" }));
         Assert.Contains("panel: Panel_DigStart", s[0]);
         Assert.Contains("label digSiteTitle: Dig Site: Red Gully", s[0]);
         Assert.Contains("label digSiteInfo: Era: Middle Permian", s[0]);
         Assert.Contains("character: Ann Lee (Paleontologist) tile 0,0 Move [active]", s[0]);
         Assert.Contains("character: Bram Grant (Paleoecologist) tile 1,0", s[0]);
         Assert.Contains("character: Amir Grant (Geochemist) tile 2,0", s[0]);
+        // the start panel hides the HUD and holds the pointer: a tile click walks nobody
+        Assert.DoesNotContain("label name:", s[0]);
+        Assert.Contains("character: Ann Lee (Paleontologist) tile 0,0 Move [active]", s[1]);
         // flags mark the buried finds, never on the outer rows
         var flags = Regex.Matches(s[0], @"stack (\d+),(\d+) height \d flag").Select(m => (int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))).ToList();
         Assert.True(flags.Count >= 6);
         Assert.DoesNotContain(flags, f => f.Item1 == 0 || f.Item2 == 0 || f.Item1 == 13 || f.Item2 == 13);
-        Assert.DoesNotContain("panel: Panel_DigStart", s[1]);
-        Assert.Contains("Ann Lee (Paleontologist) tile 1,1 Move [active]", s[1]);
-        Assert.Contains("Bram Grant (Paleoecologist) tile 1,0 Move [active]", s[2]);
-        Assert.Contains("Amir Grant (Geochemist) tile 2,0 Move [active]", s[3]);
+        // the dig starts with the Dig button up, and it follows each member switched to
+        Assert.DoesNotContain("panel: Panel_DigStart", s[2]);
+        Assert.Contains("label name: Ann Lee", s[2]);
+        Assert.Contains("label digLabel: Dig", s[2]);
+        Assert.Contains("Ann Lee (Paleontologist) tile 1,1 Move [active]", s[3]);
+        Assert.Contains("Bram Grant (Paleoecologist) tile 1,0 Move [active]", s[4]);
+        Assert.Contains("label digLabel: Dig", s[4]);
+        Assert.Contains("Amir Grant (Geochemist) tile 2,0 Move [active]", s[5]);
+        Assert.Contains("label digLabel: Dig", s[5]);
     }
 
     [Fact]
     public void Dig_RevealsOwnFinds_And_CancelReturnsToWalking()
     {
-        string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "show", "wait 14", "show",
+        string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "show", "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show",
+            "toggle UI_DigSite_CharacterSelect@1 on", "wait 14", "show",
             "press Popup_Dig.SetPlayerState", "wait 1", "show", "press Popup_Dig.CancelDig", "wait 3", "show" }));
         Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Work [active]", s[0]);
         Assert.DoesNotContain("find:", s[0]);
-        Assert.Contains("find: Dicynodon (Animal) at 4,2", s[1]);
-        Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Move [active]", s[1]);
-        // the cancel button is up while she works and gone once the dig is over
+        Assert.Contains("find: Dicynodon (Animal) at 4,2", s[2]);
+        Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Move [active]", s[2]);
+        // the cancel button is up while she works, gone once another member is switched to, and
+        // gone once the dig is over
         Assert.Contains("label cancelLabel: Cancel", s[0]);
         Assert.DoesNotContain("label cancelLabel: Cancel", s[1]);
-        Assert.Contains("tile 3,2 Select [active]", s[2]);
-        Assert.Contains("tile 3,2 Move [active]", s[3]);
+        Assert.Contains("label digLabel: Dig", s[1]);
+        Assert.DoesNotContain("label cancelLabel: Cancel", s[2]);
+        Assert.Contains("tile 3,2 Select [active]", s[3]);
+        Assert.Contains("tile 3,2 Move [active]", s[4]);
     }
 
     [Fact]
@@ -88,6 +100,8 @@ public class DigSiteTests
         Assert.Contains("label artifactEra: Middle Permian", s[2]);
         Assert.Contains("label artifactAmount: 55 %", s[2]);
         Assert.Contains("label artifactDescription: A tusked plant eater", s[2]);
+        // the HUD stays hidden under the activity and its popup
+        Assert.All(s, screen => Assert.DoesNotContain("label name:", screen));
     }
 
     [Fact]
@@ -159,29 +173,34 @@ public class DigSiteTests
     }
 
     /// <summary>Card N's character walks to stand, digs target alone, recovers its find and catalogs it in the Middle Permian.</summary>
-    private static string[] Find(int card, string stand, string target, params string[] activity)
+    private static string[] Find(int card, string stand, string target, string[] activity, string walk = "wait 5")
     {
-        return new[] { "toggle UI_DigSite_CharacterSelect@" + card + " on", "wait 1", "click tile " + stand, "wait 5", "press Popup_Dig.SetPlayerState",
+        return new[] { "toggle UI_DigSite_CharacterSelect@" + card + " on", "wait 1", "click tile " + stand, walk, "press Popup_Dig.SetPlayerState",
             "wait 1", "mouse down tile " + target, "mouse up tile " + target, "wait 6", "click tile " + target, "wait 3" }
             .Concat(activity).Concat(new[] { "wait 5", "press Panel_Recovery.DisableRecovered", "wait 1",
             "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@1", "wait 6" }).ToArray();
     }
 
     [Fact]
-    public void Expedition_EndsWhenEveryTypeMeetsItsRequirement()
+    public void Expedition_EndsWhenEveryTypeMeetsItsRequirement_ThenThePostDigCutscene()
     {
-        // a player whose specimens are all complete: each distinct find counts 100, so the plant
-        // (100) and the rock (100) need one each and the animals (250) three
-        var rub = new[] { "mouse down 500 360" }.Concat(Enumerable.Range(0, 26).SelectMany(i => new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" }));
+        // a fresh team's first finds, each worth what its recovery gives: two plants (59 + 65 of
+        // 100), two rocks (67 + 67 of 100) and five animals, the Diictodon twice (55 + 44 + 53 + 51
+        // + 69 of 250); the new finds then join the office's fossil timeline
+        var rub = new[] { "mouse down 500 360" }.Concat(Enumerable.Range(0, 26).SelectMany(i => new[] { "mouse move 660 360", "wait 0.1", "mouse move 500 360", "wait 0.1" }))
+            .Append("mouse up 500 360").ToArray();
+        string[] tap = Enumerable.Repeat("click ui mineralCollider", 10).ToArray();
         string[] bandage = Bandage.Where(c => c != "show").ToArray();
-        string[] s = Play.Screens(Run(Save(t => t.Replace("\"completeness\":0", "\"completeness\":100")), new[] { "press Panel_DigStart.StartDig", "wait 1" },
-            Find(2, "2 2", "2 3", rub.Append("mouse up 500 360").ToArray()), Find(3, "1 4", "2 4", Enumerable.Repeat("click ui mineralCollider", 10).ToArray()),
-            Find(1, "3 2", "4 2", bandage), Find(1, "1 4", "1 5", bandage), new[] { "show" }, Find(1, "1 6", "2 6", bandage),
-            new[] { "show", "press Panel_DigComplete.EndDig", "wait 6", "show" }));
+        string[] s = Play.Screens(Run(Save(), new[] { "press Panel_DigStart.StartDig", "wait 1" },
+            Find(2, "2 2", "2 3", rub), Find(3, "1 4", "2 4", tap), Find(1, "3 2", "4 2", bandage), Find(1, "1 4", "1 5", bandage),
+            Find(1, "1 6", "2 6", bandage), Find(2, "4 12", "5 12", rub, "wait 9"), Find(3, "4 11", "5 11", tap, "wait 9"),
+            Find(1, "6 7", "7 7", bandage), new[] { "wait 4", "show" }, Find(1, "5 8", "5 9", bandage),
+            new[] { "show", "press Panel_DigComplete.EndDig", "wait 8", "show" }));
         Assert.Contains("fill faunaProgress/fillBar: 0.80", s[0]);
         Assert.DoesNotContain("Panel_DigComplete", s[0]);
         Assert.Contains("panel: Panel_DigComplete", s[1]);
         Assert.StartsWith("scene: PostDig_Office  stage: Cutscene", s[2]);
+        Assert.Contains("Let's see what the Middle Permian gave us.", s[2]);
     }
 
     [Fact]
