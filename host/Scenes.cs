@@ -395,10 +395,12 @@ public static class Scenes
         Panel_DigStart start = Filler.Child<Panel_DigStart>(dig.transform, "DigStart", false);
         Children<Panel_DigStart_TeamMember>(start, "_teamMembers", 3);
         Filler.Fill(start);
-        // its backdrop covers the screen, so the pointer is over the UI while the panel is up
+        // its backdrop covers the screen (manualHeight of the root's units high), so the pointer
+        // is over the UI while the panel is up
         UIWidget backdrop = Filler.Child<UIWidget>(start.transform, "backdrop");
         backdrop.gameObject.AddComponent<BoxCollider2D>();
-        backdrop.SetDimensions(Screen.width, Screen.height);
+        int height = dig.GetComponentInParent<UIRoot>().manualHeight;
+        backdrop.SetDimensions(Screen.width * height / Screen.height, height);
         ((UILabel)Filler.Get(start, "_digSiteInfo")).text = "Era: [INSERT]";
         Filler.Set(dig, "_digStartPanel", start);
 

@@ -42,7 +42,7 @@ public class DigSiteTests
     [Fact]
     public void DigSite_StartPanel_Walk_And_SwitchCharacters()
     {
-        string[] s = Play.Screens(Run(Save(), new[] { "show", "click tile 1 1", "wait 3", "show", "press Panel_DigStart.StartDig", "wait 1", "show",
+        string[] s = Play.Screens(Run(Save(), new[] { "show", "click 1200 650", "wait 3", "show", "press Panel_DigStart.StartDig", "wait 1", "show",
             "click tile 1 1", "wait 3", "show", "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show", "click object Character- Amir Grant", "wait 1", "show" }));
         Assert.Contains("panel: Panel_DigStart", s[0]);
         Assert.Contains("label digSiteTitle: Dig Site: Red Gully", s[0]);
@@ -50,7 +50,7 @@ public class DigSiteTests
         Assert.Contains("character: Ann Lee (Paleontologist) tile 0,0 Move [active]", s[0]);
         Assert.Contains("character: Bram Grant (Paleoecologist) tile 1,0", s[0]);
         Assert.Contains("character: Amir Grant (Geochemist) tile 2,0", s[0]);
-        // the start panel hides the HUD and holds the pointer: a tile click walks nobody
+        // the start panel hides the HUD and holds the pointer: a click near a corner of the screen walks nobody
         Assert.DoesNotContain("label name:", s[0]);
         Assert.Contains("character: Ann Lee (Paleontologist) tile 0,0 Move [active]", s[1]);
         // flags mark the buried finds, never on the outer rows
@@ -72,12 +72,14 @@ public class DigSiteTests
     public void Dig_RevealsOwnFinds_And_CancelReturnsToWalking()
     {
         string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "show", "toggle UI_DigSite_CharacterSelect@2 on", "wait 1", "show",
-            "toggle UI_DigSite_CharacterSelect@1 on", "wait 14", "show",
+            "wait 3", "click tile 6 1", "wait 1", "toggle UI_DigSite_CharacterSelect@1 on", "wait 10", "show",
             "press Popup_Dig.SetPlayerState", "wait 1", "show", "press Popup_Dig.CancelDig", "wait 3", "show" }));
         Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Work [active]", s[0]);
         Assert.DoesNotContain("find:", s[0]);
         Assert.Contains("find: Dicynodon (Animal) at 4,2", s[2]);
         Assert.Contains("Ann Lee (Paleontologist) tile 3,2 Move [active]", s[2]);
+        // another member walks to the tile clicked while her dig goes on, past its dug blocks
+        Assert.Contains("Bram Grant (Paleoecologist) tile 6,1 Move", s[2]);
         // the cancel button is up while she works, gone once another member is switched to, and
         // gone once the dig is over
         Assert.Contains("label cancelLabel: Cancel", s[0]);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics as the game uses it: colliders and point tests. A raycast with a
 // zero direction tests the point against every enabled collider of an active scene object in the
-// layer mask, in the collider's own frame; hits come front-most (lowest z) first.
+// layer mask, in the collider's own frame; hits come front-most (lowest z) first. A collider
+// scaled to zero on x or y holds no point.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,7 +28,14 @@ namespace UnityEngine
             return new Vector2(p.x - offset.x, p.y - offset.y);
         }
 
-        public abstract bool OverlapPoint(Vector2 point);
+        public bool OverlapPoint(Vector2 point)
+        {
+            Vector3 scale = transform.lossyScale;
+            return scale.x != 0 && scale.y != 0 && Holds(Local(point));
+        }
+
+        /// <summary>Whether the point, in the collider's own frame less its offset, is inside.</summary>
+        protected abstract bool Holds(Vector2 p);
         public abstract Bounds bounds { get; }
 
         /// <summary>World bounds of local corner points.</summary>
@@ -44,9 +52,8 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public override bool OverlapPoint(Vector2 point)
+        protected override bool Holds(Vector2 p)
         {
-            Vector2 p = Local(point);
             return Mathf.Abs(p.x) <= size.x / 2 && Mathf.Abs(p.y) <= size.y / 2;
         }
         public override Bounds bounds
@@ -58,9 +65,8 @@ namespace UnityEngine
     public class PolygonCollider2D : Collider2D
     {
         public Vector2[] points = new Vector2[0];
-        public override bool OverlapPoint(Vector2 point)
+        protected override bool Holds(Vector2 p)
         {
-            Vector2 p = Local(point);
             bool inside = false;
             for (int i = 0, j = points.Length - 1; i < points.Length; j = i++)
             {
