@@ -431,7 +431,7 @@ public static class Scenes
         }).ToList());
         Filler.Set(recovery.GetComponentInChildren<Panel_Recovery_Flora>(true), "_floraSprites", Sprites("miniGame_plant_", SpriteTypes("Plant")));
         Panel_Recovery_Mineral mineral = recovery.GetComponentInChildren<Panel_Recovery_Mineral>(true);
-        Filler.Set(mineral, "_mineralSprites", Sprites("miniGame_rock_left_", SpriteTypes("Rock")));
+        Filler.Set(mineral, "_mineralSprites", Sprites("miniGame_rock_left_", SpriteTypes("Rock")).Concat(Sprites("miniGame_rock_right_", SpriteTypes("Rock"))).ToList());
         ((BoxCollider2D)Filler.Get(mineral, "_mineralCollider")).size = new Vector2(200, 200);
     }
 

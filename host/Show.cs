@@ -1,6 +1,6 @@
 // The `show` command: the screen as text, what a player sees of it. Scene and stage, the open
 // panels, every visible label, the player-creation preview and colour swatches, the toggles that are
-// on, characters, placeables, the dig site's marked stacks and the camera.
+// on, the halves of a cracked rock, characters, placeables, the dig site's marked stacks and the camera.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -82,6 +82,9 @@ public static class Show
             s.AppendLine("portrait: " + ((UI2DSprite)Filler.Get(dialogue, "_faceSprite")).sprite2D.name + ", " + ((UI2DSprite)Filler.Get(dialogue, "_hairSprite")).sprite2D.name);
         foreach (UI2DSprite bar in Engine.objects.SelectMany(g => g.GetComponents<UI2DSprite>()))
             if (bar.fillAmount > 0 && bar.fillAmount < 1 && Visible(bar)) s.AppendLine("fill " + bar.transform.parent.name + "/" + bar.name + ": " + bar.fillAmount.ToString("0.00"));
+        foreach (Panel_Recovery_Mineral rock in Object.FindObjectsOfType<Panel_Recovery_Mineral>().Where(Visible))
+            foreach (UI2DSprite half in new[] { "_resultSprite", "_rightSprite" }.Select(f => (UI2DSprite)Filler.Get(rock, f)))
+                if (half.enabled && Visible(half)) s.AppendLine("rock half: " + half.sprite2D?.name);
         Office(s);
         foreach (MonoBehaviour m in Engine.objects.SelectMany(g => g.GetComponents<MonoBehaviour>()).Where(Visible))
         {

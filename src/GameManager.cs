@@ -1146,6 +1146,10 @@ public class GameManager : MonoBehaviour
 
             _activeCharacter.PerformWork(_stacksInRange.ToArray());
         }
+
+        // The next selection starts afresh, so it never works the stacks of this one.
+        _endStack = null;
+        _stacksInRange = null;
     }
 
     private void SelectArea(Vector3 pos)

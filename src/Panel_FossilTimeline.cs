@@ -91,6 +91,8 @@ public class Panel_FossilTimeline : MonoBehaviour {
 
     public void OpenNotebook(Specimen specimen)
     {
+		// A close still fading is stopped, so its end cannot deactivate the popup opened again.
+		_popupRecoveryTween.Kill(false);
 		_popupRecovery.gameObject.SetActive(true);
         _popupRecovery.SetRecoveryPopup(specimen);
 		// Fades the popup's panel alpha to 1 over 0.33 s; the object is activated first so the

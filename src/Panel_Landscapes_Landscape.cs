@@ -16,7 +16,7 @@ public class Panel_Landscapes_Landscape : UIDragScrollView
     private Transform[] _infoPoints;
 
     /// <summary>
-    /// Starts at 1 because layer 0 is always shown by SetLandscape.
+    /// Starts at 1 because layer 0 is always shown by SetLandscape, which hides the rest again.
     /// </summary>
     private int _currentLayer = 1;
 
@@ -34,6 +34,7 @@ public class Panel_Landscapes_Landscape : UIDragScrollView
             _landscapeLayers[i].color = new Color(1, 1, 1, 0);
             _landscapeLayers[i].gameObject.SetActive(false);
         }
+        _currentLayer = 1;
         // Eras already passed show their final layer fully opaque.
         if (_period < GameManager.instance.progressedPeriod)
         {

@@ -63,19 +63,22 @@ public class Panel_PlayerCreation : MonoBehaviour
             _occupationToggles[i].SetOccupation(GameManager.instance.occupations[i]);
         }
 
-        // Only even indices of hairSprites become options. With 6 sprites the grid gets options 0,
-        // 2 and 4, so the saved _hairType is always even.
-        for (int i = 0; i < GameManager.instance.hairSprites.Length; i += 2)
+        // The options are built on the first call only, so setting the panel up again adds none.
+        if (!_set)
         {
-            var b = Instantiate(_hairstylePrefab);
-            b.transform.parent = _hairGrid.transform;
-            b.transform.localScale = Vector3.one;
-            b.SetOption(i);
-            // Option 0 starts toggled on so one hairstyle is always selected. The grid is built on
-            // every call, so calling SetPanel again adds a second set of options.
-            if (i == 0)
+            // Only even indices of hairSprites become options. With 6 sprites the grid gets options 0,
+            // 2 and 4, so the saved _hairType is always even.
+            for (int i = 0; i < GameManager.instance.hairSprites.Length; i += 2)
             {
-                b.GetComponent<UIToggle>().Set(true);
+                var b = Instantiate(_hairstylePrefab);
+                b.transform.parent = _hairGrid.transform;
+                b.transform.localScale = Vector3.one;
+                b.SetOption(i);
+                // Option 0 starts toggled on so one hairstyle is always selected.
+                if (i == 0)
+                {
+                    b.GetComponent<UIToggle>().Set(true);
+                }
             }
         }
         
@@ -88,23 +91,28 @@ public class Panel_PlayerCreation : MonoBehaviour
         _playerCreationPanel2.gameObject.SetActive(false);
         
         //Set the Character Stuff
-        _bodyType1 = Instantiate(_bodyType1);
-        _bodyType1.transform.parent = _characterParent;
-        _bodyType1.transform.localPosition = new Vector3(0, -260, -1);
-        _bodyType1.transform.localScale = new Vector3(300, 300, 300);
-        _bodyType2 = Instantiate(_bodyType2);
-        _bodyType2.transform.parent = _characterParent;
-        _bodyType2.transform.localPosition = new Vector3(0, -260, -1);
-        _bodyType2.transform.localScale = new Vector3(300, 300, 300);
+        // The rigs and their hair are cloned from the prefabs on the first call only; setting the
+        // panel up again resets these same ones below.
+        if (!_set)
+        {
+            _bodyType1 = Instantiate(_bodyType1);
+            _bodyType1.transform.parent = _characterParent;
+            _bodyType1.transform.localPosition = new Vector3(0, -260, -1);
+            _bodyType1.transform.localScale = new Vector3(300, 300, 300);
+            _bodyType2 = Instantiate(_bodyType2);
+            _bodyType2.transform.parent = _characterParent;
+            _bodyType2.transform.localPosition = new Vector3(0, -260, -1);
+            _bodyType2.transform.localScale = new Vector3(300, 300, 300);
 
-        _hairBody1 = Instantiate(_hairPrefab);
-        // Each body keeps its own hair sprite on its "head" bone, so the hair follows that rig's
-        // animation.
-        _hairBody1.transform.parent = _bodyType1.GetBoneTransform("head");
-        _hairBody1.transform.localPosition = new Vector3(-0.05f, 0.11f, 0);
-        _hairBody2 = Instantiate(_hairPrefab);
-        _hairBody2.transform.parent = _bodyType2.GetBoneTransform("head");
-        _hairBody2.transform.localPosition = new Vector3(-0.05f, 0.11f, 0);
+            _hairBody1 = Instantiate(_hairPrefab);
+            // Each body keeps its own hair sprite on its "head" bone, so the hair follows that rig's
+            // animation.
+            _hairBody1.transform.parent = _bodyType1.GetBoneTransform("head");
+            _hairBody1.transform.localPosition = new Vector3(-0.05f, 0.11f, 0);
+            _hairBody2 = Instantiate(_hairPrefab);
+            _hairBody2.transform.parent = _bodyType2.GetBoneTransform("head");
+            _hairBody2.transform.localPosition = new Vector3(-0.05f, 0.11f, 0);
+        }
         
         // Both rigs start with every part in translucent black (alpha 0.75) as a placeholder until
         // the player picks each colour.
@@ -193,7 +201,7 @@ public class Panel_PlayerCreation : MonoBehaviour
         _nextButton.SetActive(false);
         _submitButton.SetActive(false);
 
-        // Only marks setup as done. None of the steps above check it.
+        // Marks setup as done, so a later call builds no second set of options, rigs or hair.
         _set = true;
     }
 

@@ -59,6 +59,7 @@ public class Panel_Recovery_Mineral : Panel_Recovery_Activity
 		// Enabled just long enough to swap the sprite, then hidden until the rock splits.
 		_resultSprite.sprite2D = _mineralSprites.Find(x => x.name == "miniGame_rock_left_" + specimen.spriteName);
 		_resultSprite.enabled = false;
+		_rightSprite.sprite2D = _mineralSprites.Find(x => x.name == "miniGame_rock_right_" + specimen.spriteName);
 		_rightSprite.enabled = false;
 		_crackSprite.fillAmount = 0.0f;
 		_shakeTween = _wholeSprite.transform.DOShakePosition(0.1f, 1.0f);

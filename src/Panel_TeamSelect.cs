@@ -375,12 +375,12 @@ public class Panel_TeamSelect : MonoBehaviour
 	{
 		if(!_submitted)
 		{
-			// Set before the count check, so one press with an incomplete team blocks every later
-			// submit until SetPanel runs again.
-			_submitted = true;
-
 			if(_members.Count == 2)
 			{
+				// Set only for a full team, so a press with an incomplete team blocks no later
+				// submit.
+				_submitted = true;
+
 				GameManager.instance.SetTeamMembers(_members.ToArray());
 
 				// The saved team goes on to the tutorial choice, which starts the dig.

@@ -112,15 +112,17 @@ public class Panel_TeamSelect_Option : UIDragDropItem
 
 		_pinSprite.enabled = false;
 
-		// While dragged, depths 19 to 23 draw the card over the resting cards.
-		_bgSprite.depth = 19;
-		_pinSprite.depth = 20;
-		_occupationSprite.depth = 21;
-		_nameLabel.depth = 22;
-		_occupationLabel.depth = 23;
-		_portraitBG.depth = 20;
-		_faceSprite.depth = 21;
-		_hairSprite.depth = 22;
+		// While dragged, depths 19 to 23 above the shared counter draw the card over the resting
+		// cards, whose depths SetOption raised by that counter.
+		int top = UIManager.instance.startUI.teamSelectPanel.currentSortingLayer;
+		_bgSprite.depth = top + 19;
+		_pinSprite.depth = top + 20;
+		_occupationSprite.depth = top + 21;
+		_nameLabel.depth = top + 22;
+		_occupationLabel.depth = top + 23;
+		_portraitBG.depth = top + 20;
+		_faceSprite.depth = top + 21;
+		_hairSprite.depth = top + 22;
 
 		base.OnDragDropStart();
 	}

@@ -18,6 +18,7 @@ public class UI_Dialogue : MonoBehaviour
     [SerializeField] private UI_Dialogue_Choice _choiceBox2;
     private Tweener _openTween;
     private Tweener _closeTween;
+    private Sequence _hideChoicesTween;
 
     private bool _dialogue;
     private bool _ending;
@@ -122,6 +123,10 @@ public class UI_Dialogue : MonoBehaviour
 
     public void ShowChoiceBoxes()
     {
+        // A hide still running from the last choice is stopped, so it cannot shrink and
+        // deactivate these boxes.
+        _hideChoicesTween.Kill(false);
+
         _choiceBox1.gameObject.SetActive(true);
         _choiceBox2.gameObject.SetActive(true);
 
@@ -144,14 +149,15 @@ public class UI_Dialogue : MonoBehaviour
         s.Insert(0, _choiceBox2.transform.DOScale(0f, 0.33f).OnStart(delegate { _choiceBox2.uiButton.isEnabled = false; }).OnComplete(delegate { _choiceBox2.gameObject.SetActive(false); }));
 
         s.Play();
+        _hideChoicesTween = s;
     }
 
     public void SelectChoice(int choice)
     {
-        // The choice index goes to Dialoguer first; the boxes then hide while the next phase
-        // arrives.
-        Dialoguer.ContinueDialogue(choice);
+        // The boxes start to hide before the choice index goes to Dialoguer, so a next phase with
+        // choices shows them again.
         HideChoiceBoxes();
+        Dialoguer.ContinueDialogue(choice);
     }
 
     #region Dialoguer Callbacks

@@ -174,7 +174,7 @@ public class UI_DigSite : AbstractUI
         
         if (_panelStates != this._panelState)
         {
-            if (!_tweenEnable.IsPlaying()) _tweenEnable.Complete();
+            if (_tweenEnable.IsPlaying()) _tweenEnable.Complete();
 
             if (_panelState != PanelStates.Game)
             {

@@ -28,6 +28,7 @@ public class UI_Office : AbstractUI
 
     private Tweener _tweenEnable;
     private Tweener _tweenDisable;
+    private PanelStates _disabledPanelState;
 
     [SerializeField]
     private Panel_LocationSelect _locationSelectPanel;
@@ -175,6 +176,11 @@ public class UI_Office : AbstractUI
     /// </summary>
     private void ActivatePanel(PanelStates panelState)
     {
+        // A panel opened again while it still fades out stops that fade, so its end cannot
+        // deactivate the panel.
+        if (panelState == _disabledPanelState)
+            _tweenDisable.Kill(false);
+
         switch (panelState)
         {
             case PanelStates.None:
@@ -237,6 +243,7 @@ public class UI_Office : AbstractUI
             _panelState = PanelStates.None;
             ToggleHUD(true);
             _tweenDisable = null;
+            _disabledPanelState = panelState;
             switch (panelState)
             {
                 case PanelStates.LocationSelect:

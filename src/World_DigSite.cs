@@ -416,11 +416,11 @@ public class World_DigSite : AbstractWorld
         int containedArtifactAmount = 0;
         //We look through the list of available stacks to try and find one to place something on, if we can't we destroy the specimen, try again with another
         //we go through until we have reached a certain percentage of what we need to reach, then we halt.
-        while (containedArtifactAmount < GameManager.instance.completionRequirement(type) + _location.artifactFrequency * COMPLETIONREQBASE)
+        while (containedArtifactAmount < GameManager.instance.completionRequirement(type) + _location.artifactFrequency * COMPLETIONREQBASE
+            && availableArtifactsOfType(type).Count > 0 && stacks.Exists(x => x.isUsable && !x.hasSpecimen))
         {
-            // stacks must not be empty, because Random.Range(0, 0) returns 0 and indexing an empty
-            // list throws. The loop stops only when the target is met, so enough free stacks must
-            // exist.
+            // The loop also stops once no specimen of this type or no free usable stack is left,
+            // so a site with too few of either gets fewer finds.
             Tile_Stack_DigSite chosenStack = stacks[Random.Range(0, stacks.Count)];
             // A stack holds at most one specimen. Taken stacks stay in the list, so picking one
             // again just skips it.

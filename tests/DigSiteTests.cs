@@ -120,15 +120,18 @@ public class DigSiteTests
             "press Panel_Recovery.DisableRecovered", "wait 1", "dragdrop Panel_FossilRecord_DragDrop Panel_FossilRecord_PeriodArea@1", "wait 6",
             "toggle UI_DigSite_CharacterSelect@3 on", "wait 1", "click tile 1 4", "wait 4", "press Popup_Dig.SetPlayerState", "wait 1",
             "mouse down tile 2 4", "mouse up tile 2 4", "wait 6", "click tile 2 4", "wait 3" },
-            tap.ToArray(), new[] { "show", "click ui mineralCollider", "wait 5", "show" }));
+            tap.ToArray(), new[] { "show", "click ui mineralCollider", "wait 1", "show", "wait 4", "show" }));
         Assert.Matches(@"fill floraRecoveryPanel/sprite: 0\.[1-9]", s[0]);
         Assert.DoesNotContain("panel: Popup_Recovery", s[0]);
         Assert.Contains("label artifactName: Schizoneura", s[1]);
         Assert.Contains("Bram Grant (Paleoecologist) tile 2,3 Catalog [active]", s[1]);
         Assert.Contains("fill mineralRecoveryPanel/crackSprite: 0.90", s[2]);
         Assert.DoesNotContain("panel: Popup_Recovery", s[2]);
-        Assert.Contains("label artifactName: Calcite", s[3]);
-        Assert.Contains("Amir Grant (Geochemist) tile 2,4 Catalog [active]", s[3]);
+        // the rock splits into the two halves of its own sprite
+        Assert.Contains("rock half: miniGame_rock_left_crystal", s[3]);
+        Assert.Contains("rock half: miniGame_rock_right_crystal", s[3]);
+        Assert.Contains("label artifactName: Calcite", s[4]);
+        Assert.Contains("Amir Grant (Geochemist) tile 2,4 Catalog [active]", s[4]);
     }
 
     [Fact]
@@ -172,6 +175,17 @@ public class DigSiteTests
             "wait 18", "show", "wait 3", "show" }));
         Assert.Contains("tile 3,2 Work [active]", s[0]);
         Assert.Contains("tile 3,2 Move [active]", s[1]);
+    }
+
+    [Fact]
+    public void DigArea_ASecondSelectionEndingOnTheSameStackWorksItsOwnStacks()
+    {
+        // after 4,2 to 5,3, Ann digs from 4,3 the one stack 4,4 by a drag that ends on 5,3 again:
+        // three seconds of work, not twelve on the first area's stacks
+        string[] s = Play.Screens(Run(Save(), DigAnimal, new[] { "wait 15", "click tile 4 3", "wait 3", "press Popup_Dig.SetPlayerState", "wait 1",
+            "mouse down tile 4 4", "mouse move tile 5 3", "mouse up tile 5 3", "wait 1", "show", "wait 6", "show" }));
+        Assert.Contains("tile 4,3 Work [active]", s[0]);
+        Assert.Contains("tile 4,3 Move [active]", s[1]);
     }
 
     /// <summary>Card N's character walks to stand, digs target alone, recovers its find and catalogs it in the Middle Permian.</summary>

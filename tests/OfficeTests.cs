@@ -106,7 +106,9 @@ public class OfficeTests
             "press Panel_FossilTimeline.ToggleFlora false", "show", "press Panel_FossilTimeline.ToggleFlora true",
             "press Panel_FossilTimeline_Grid.EditSortBy true LastPeriod", "show",
             "press Panel_FossilTimeline_Specimen.OpenNotebook @2", "wait 1", "show",
-            "press Panel_FossilTimeline.CloseNotebook", "press Panel_FossilTimeline.ClosePanel", "wait 1", "show"));
+            "press Panel_FossilTimeline.CloseNotebook", "press Panel_FossilTimeline.ClosePanel", "wait 1", "show",
+            "click object Placeable_Bookshelf(Clone)", "wait 1", "press Panel_FossilTimeline.ClosePanel", "wait 0.2",
+            "click object Placeable_Bookshelf(Clone)", "wait 1", "show"));
         string[] Bars(string screen) => screen.Split('\n').Where(l => l.StartsWith("bar: ")).ToArray();
         Assert.Equal(new[] { "bar: icon_claw EarlyTriassic to MiddleTriassic", "bar: icon_skull MiddlePermian to MiddlePermian",
             "bar: icon_frond MiddlePermian to LatePermian" }, Bars(s[0]));
@@ -118,6 +120,8 @@ public class OfficeTests
         Assert.Contains("label artifactAmount: 40 %", s[3]);
         Assert.DoesNotContain("panel: Panel_FossilTimeline", s[4]);
         Assert.Contains("label name: Ann Lee", s[4]);
+        // opened again while it still fades out, the timeline stays open
+        Assert.Contains("panel: Panel_FossilTimeline", s[5]);
     }
 
     [Fact]
