@@ -194,6 +194,8 @@ public class Panel_FossilRecord : MonoBehaviour {
 	}
 
 	public void OpenNotebook () {
+		// A close still fading is stopped, so its end cannot deactivate the notebook opened again.
+		_notebookTween.Kill(false);
 		// Activates first so the alpha fade-in is visible.
 		_notebookPanel.gameObject.SetActive( true );
 		_notebookTween = DOTween.To ( () => _notebookPanel.alpha, x => _notebookPanel.alpha = x, 1f, 0.33f );
