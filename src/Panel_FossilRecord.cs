@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
@@ -117,7 +116,7 @@ public class Panel_FossilRecord : MonoBehaviour {
 
 	public void CenterOn ( Periods period ) {
 		// Indexing by (int)period assumes _periodAreas follow the Periods order. The highlight
-		// array at 580 assumes the same.
+		// array in HighlightPeriod assumes the same.
 		_centerOn.CenterOn( _periodAreas[(int) period].transform );
 	}
 
@@ -139,14 +138,14 @@ public class Panel_FossilRecord : MonoBehaviour {
 		for ( int i = 0; i < periodArea.tableSpecimens.Count; i++ ) {
 			// Colliders come back only in the Office scene, and only for specimens with
 			// completeness above 0.
-			if ( Welbevio.sceneType == "Office" && periodArea.tableSpecimens[i].specimen.completeness > 0 ) {
+			if ( Welbevio.sceneType == Welbevio.officeScene && periodArea.tableSpecimens[i].specimen.completeness > 0 ) {
 				periodArea.tableSpecimens[i].col.enabled = true;
 			}
 		}
 
 		if ( _currentPeriodArea != periodArea ) {
 
-			UI2DSprite oldPeriodArea = _fossilRecordHighlights[ (int) _currentPeriodArea.period ];
+			UI2DSprite oldPeriodAreaSprite = _fossilRecordHighlights[ (int) _currentPeriodArea.period ];
 
 			// Finishes a running highlight so its fade lands on its end value before the next one
 			// starts.
@@ -156,7 +155,7 @@ public class Panel_FossilRecord : MonoBehaviour {
 			_highlightSequence = DOTween.Sequence();
 
 			if ( _currentPeriodArea != null ) {
-				_highlightSequence.Insert ( 0f, DOTween.To ( () => oldPeriodArea.alpha, x => oldPeriodArea.alpha = x, 0f, 0.25f ) );
+				_highlightSequence.Insert ( 0f, DOTween.To ( () => oldPeriodAreaSprite.alpha, x => oldPeriodAreaSprite.alpha = x, 0f, 0.25f ) );
 			}
 
 			_highlightSequence.Insert( 0f, DOTween.To( () => periodAreaSprite.alpha, x => periodAreaSprite.alpha = x, 0.5f, 0.25f ) );
@@ -185,11 +184,9 @@ public class Panel_FossilRecord : MonoBehaviour {
 	}	
 	
 	public void ClosePanel () {
-		string sceneType = Welbevio.sceneType;
-		
-		if ( sceneType == "Office" ) {
+		if ( Welbevio.sceneType == Welbevio.officeScene ) {
 			//Notify our UIManager we are done viewing the FossilRecord
-			UIManager.instance.officeUI.DisablePanel( (Enum) UI_Office.PanelStates.FossilRecord );
+			UIManager.instance.officeUI.DisablePanel( UI_Office.PanelStates.FossilRecord );
 		}
 	}
 
