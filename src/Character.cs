@@ -81,13 +81,13 @@ public class Character : MonoBehaviour
 		
 		switch(Welbevio.sceneType)
 		{
-			case("Office"):
+			case(Welbevio.officeScene):
 				artScale = new Vector3(2, 2, 2);
 				artPos = new Vector3(0, 1.8f, 0);
 				_sortingOffset = -10;
 				_jobSprite.enabled = false;
 				break;
-			case("DigSite"):
+			case(Welbevio.digScene):
 				artScale = new Vector3(1.15f, 1.15f, 1.15f);
 				artPos = new Vector3(0, 0.55f, 0);
 				_sortingOffset = 14;
@@ -129,7 +129,7 @@ public class Character : MonoBehaviour
 			art.PlayAnimation("idle");
 		}
 		
-		if(Welbevio.sceneType == "DigSite")
+		if(Welbevio.sceneType == Welbevio.digScene)
 		{
 			if(state == CharacterStates.Select) 
 				art.PlayAnimation("crouch_down"); 
@@ -487,7 +487,7 @@ public class Character : MonoBehaviour
 			pathVectors[i] = new Vector3(path[i].transform.position.x, path[i].transform.position.y + path[i].col.offset.y, path[i].transform.position.z);
 		}
 		
-		if(Welbevio.sceneType == "DigSite")
+		if(Welbevio.sceneType == Welbevio.digScene)
 		{
 			ToggleDiggableTileHighlights(false);
 		}
@@ -520,7 +520,7 @@ public class Character : MonoBehaviour
 				ChangeDirection(GetPathDirection(dirToMove));
 			}
 
-			if(Welbevio.sceneType == "DigSite")
+			if(Welbevio.sceneType == Welbevio.digScene)
 			{
 				if(GameManager.instance.activeCharacter == this)
 				{
@@ -550,7 +550,7 @@ public class Character : MonoBehaviour
 				UIManager.instance.SetCharacterUI(this);
 			}
 
-			if(Welbevio.sceneType == "DigSite")
+			if(Welbevio.sceneType == Welbevio.digScene)
 			{
 				List<Tile_Stack_DigSite> potentialTopStacks = new List<Tile_Stack_DigSite>();
 				Tile_Stack_DigSite currentStack = ((Tile_DigSite)currentTile).stack;

@@ -174,7 +174,7 @@ public class Character_Art : MonoBehaviour
             // Walk plays differently named clips on each rig and keeps both running, so turning
             // mid-walk shows the other rig already in step.
             case "basicWalk":
-                if (Welbevio.sceneType == "DigSite")
+                if (Welbevio.sceneType == Welbevio.digScene)
                 {
                     _boneAnimationFront["basicWalk_forward"].speed = 1.3f;
                     _boneAnimationBack["basicWalk_back"].speed = 1.3f;

@@ -146,7 +146,7 @@ public class GameManager : MonoBehaviour
         {
             _canSwitchCharacters = value;
 
-            if(Welbevio.sceneType == "DigSite")
+            if(Welbevio.sceneType == Welbevio.digScene)
             {
                 UIManager.instance.digSiteUI.ToggleCharacterSelect(value);
             }
@@ -217,7 +217,7 @@ public class GameManager : MonoBehaviour
 
         switch(sceneName)
         {
-            case "Office":
+            case Welbevio.officeScene:
                 {
                     // In the Office the player spawns at tile (4,4) and character switching is
                     // turned off.
@@ -238,7 +238,7 @@ public class GameManager : MonoBehaviour
                 }
                 break;
 
-            case "DigSite":
+            case Welbevio.digScene:
                 {
                     _specimensCollectedInExpedition.Clear();
 
@@ -739,7 +739,7 @@ public class GameManager : MonoBehaviour
 
         else
         {
-            Welbevio.instance.TransitionScene("Office");
+            Welbevio.instance.TransitionScene(Welbevio.officeScene);
         }
     }
     
@@ -813,7 +813,7 @@ public class GameManager : MonoBehaviour
                     case Character.CharacterStates.Move:
                         {
                             #region PC
-                            if(Welbevio.sceneType == "DigSite")
+                            if(Welbevio.sceneType == Welbevio.digScene)
                             {
                                 RaycastHit2D hit = Physics2D.Raycast(CameraManager.instance.mainCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, Mathf.Infinity, instance.clickLayerMask);
                                 // The hover highlight is skipped while the pointer is over UI, and
@@ -946,7 +946,7 @@ public class GameManager : MonoBehaviour
 
             // The previous character is greyed out before _activeCharacter is reassigned. It must
             // happen in this order, since the assignment comes last.
-            if(Welbevio.sceneType == "DigSite")
+            if(Welbevio.sceneType == Welbevio.digScene)
             {
                 if(_activeCharacter != null)
                 {

@@ -107,10 +107,10 @@ public class Panel_Options : MonoBehaviour
         // nothing.
         switch (Welbevio.sceneType)
         {
-            case "Office":
+            case Welbevio.officeScene:
                     UIManager.instance.officeUI.DisablePanel(UI_Office.PanelStates.Options);     
             break;
-            case "Start":
+            case Welbevio.startScene:
                    UIManager.instance.startUI.EnablePanel(UI_Start.PanelStates.Title);
 
             break;

@@ -26,6 +26,6 @@ public class Panel_Tutorial_Select : MonoBehaviour
 		// Skipping goes straight to the Office scene with no cutscene.
 		Welbevio.gameStage = GameStages.MainGameplay;
 
-		Welbevio.instance.TransitionScene("Office");
+		Welbevio.instance.TransitionScene(Welbevio.officeScene);
 	}
 }

@@ -138,7 +138,7 @@ public class UI_Office : AbstractUI
         UIManager.instance.overallUI.dialoguePanel.OnDestroy();
         Destroy(UIManager.instance.uiRoot.gameObject);
         Destroy(CameraManager.instance.mainCamera.gameObject);
-        Welbevio.instance.TransitionScene("Start");
+        Welbevio.instance.TransitionScene(Welbevio.startScene);
     }
 
     /// <summary>
