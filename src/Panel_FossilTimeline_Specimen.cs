@@ -21,13 +21,13 @@ public class Panel_FossilTimeline_Specimen : MonoBehaviour {
     private Specimen _specimen;
     private Tweener _scaleTween;
     /// <summary>
-    /// Y positions of period boundaries, 170 units apart except the last step of 170 to "Complete".
+    /// Y positions of period boundaries, 170 units apart except the step of 180 from EarlyTriassic to MiddleTriassic.
     /// </summary>
     private int earlyLatePermianYPos = -375;
     private int latePermianYPos = -205;
     private int earlyTriassicYPos = -35;
     private int midTriassicYPos = 145;
-    private int complete = 315;
+    private int completeYPos = 315;
     public void SetSpecimen(Specimen specimen)
     {
 		// A zero-length tween so ScaleUp and ScaleDown always have a tween to kill.
@@ -36,19 +36,19 @@ public class Panel_FossilTimeline_Specimen : MonoBehaviour {
         _bottomIcon.sprite2D = GameManager.instance.GetSpecimenSpriteBySpecimenName(specimen.spriteName, specimen.type);
         _topIcon.sprite2D = GameManager.instance.GetSpecimenSpriteBySpecimenName(specimen.spriteName, specimen.type);
         
-        int yPos1 = GetYPos(specimen.startPeriod);
+        int startYPos = GetYPos(specimen.startPeriod);
 
-        _parentWidget.transform.localPosition = new Vector3(0, yPos1, 0);
+        _parentWidget.transform.localPosition = new Vector3(0, startYPos, 0);
 
         // The bar ends at the start of the period after endPeriod; e.g. LatePermian to
         // EarlyTriassic spans -205 to 145, 350 units.
-        int yPos2 = GetYPos((Periods)((int)specimen.endPeriod + 1));
+        int endYPos = GetYPos((Periods)((int)specimen.endPeriod + 1));
 
         // The top icon sits 30 above the bar's length from the base.
-        _topIcon.transform.localPosition = new Vector3(0, 30 + (yPos2 - yPos1), 0);
+        _topIcon.transform.localPosition = new Vector3(0, 30 + (endYPos - startYPos), 0);
 
-        _timelineSprite.SetDimensions(15, yPos2 - yPos1);
-        _parentWidget.SetDimensions(60, 60 + (yPos2 - yPos1));
+        _timelineSprite.SetDimensions(15, endYPos - startYPos);
+        _parentWidget.SetDimensions(60, 60 + (endYPos - startYPos));
         
     }
 
@@ -65,7 +65,7 @@ public class Panel_FossilTimeline_Specimen : MonoBehaviour {
             case Periods.MiddleTriassic:
                 return midTriassicYPos;
             case Periods.Complete:
-                return complete;
+                return completeYPos;
             // Any other period maps to 0, the middle of the axis.
             default:
                 return 0;
