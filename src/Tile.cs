@@ -101,9 +101,7 @@ public class Tile : AbstractTile
         get
         {
             // The inverse projection turns the world position back into grid space.
-            Matrix4x4 projectionMatrixInverse = projectionMatrix;
-            projectionMatrixInverse = projectionMatrixInverse.inverse;
-            return projectionMatrixInverse.MultiplyPoint(transform.position);
+            return projectionMatrix.inverse.MultiplyPoint(transform.position);
         }
         set
         {

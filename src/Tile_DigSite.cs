@@ -124,7 +124,7 @@ public class Tile_DigSite : Tile {
         set
         {
             Vector3 v = Tile.projectionMatrix.MultiplyPoint( value );
-            transform.position = new Vector3( v.x, v.y, v.z );
+            transform.position = v;
             // Sorting order comes from the projected depth: a larger z draws further back. For
             // example, z = 1.234 gives an order of -123. The overlay is always drawn one step
             // above the block.

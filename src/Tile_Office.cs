@@ -47,13 +47,11 @@ public class Tile_Office : Tile
 		get {
 			// The transform holds the projected (isometric) position, so reading it undoes the
 			// projection and returns grid space.
-			Vector3 posVec = Tile.projectionMatrix.inverse.MultiplyPoint( transform.position );
-			return posVec;
+			return Tile.projectionMatrix.inverse.MultiplyPoint( transform.position );
 		}
 		set {
 			// Setting takes grid-space coordinates and projects them before writing the transform.
-			Vector3 isoPos = Tile.projectionMatrix.MultiplyPoint( value );
-			transform.position = new Vector3( isoPos.x, isoPos.y, isoPos.z );
+			transform.position = Tile.projectionMatrix.MultiplyPoint( value );
 		}
 	}
 

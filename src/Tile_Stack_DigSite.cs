@@ -61,8 +61,7 @@ public class Tile_Stack_DigSite : Tile {
         }
         set
         {
-            Vector3 v = Tile.projectionMatrix.MultiplyPoint( value );
-            transform.position = new Vector3( v.x, v.y, v.z );
+            transform.position = Tile.projectionMatrix.MultiplyPoint( value );
         }
     }
 
