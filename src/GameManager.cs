@@ -1022,7 +1022,7 @@ public class GameManager : MonoBehaviour
             {
                 if(hit.transform.gameObject.layer == LayerMask.NameToLayer("Player"))
                 {
-                    Character character = hit.transform.GetComponent<Character>() as Character;
+                    Character character = hit.transform.GetComponent<Character>();
                     
                     if(character != _activeCharacter)
                     {

@@ -9,7 +9,7 @@ public class Panel_DigComplete : MonoBehaviour {
     /// </summary>
     public void EndDig () {
 
-        UIManager.instance.digSiteUI.DisablePanel( (System.Enum) UI_DigSite.PanelStates.Complete );
+        UIManager.instance.digSiteUI.DisablePanel( UI_DigSite.PanelStates.Complete );
 
         //Notify GameManager we are resetting our expedition 
         GameManager.instance.CompleteExpedition();

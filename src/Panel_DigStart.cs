@@ -23,7 +23,7 @@ public class Panel_DigStart : MonoBehaviour {
     public void StartDig () {
         //Notify our UIManager we are done looking at the map
         if ( UIManager.instance.digSiteUI.panelState == UI_DigSite.PanelStates.Start ) {
-            UIManager.instance.digSiteUI.EnablePanel( (System.Enum) UI_DigSite.PanelStates.Game );
+            UIManager.instance.digSiteUI.EnablePanel( UI_DigSite.PanelStates.Game );
 
             //Notify GameManager we are starting our expedition 
             GameManager.instance.StartExpedition();

@@ -99,7 +99,7 @@ public class Panel_TeamSelect : MonoBehaviour
 
 		Character_Info player = SaveManager.instance.LoadTeamMember("player");
 
-		Panel_TeamSelect_Option optionUI = (Panel_TeamSelect_Option)Instantiate(_optionPrefab);
+		Panel_TeamSelect_Option optionUI = Instantiate(_optionPrefab);
 		optionUI.SetOption(player, null);
 
 		// The player's card goes straight into the slot matching its specimen type; passing true
@@ -129,7 +129,7 @@ public class Panel_TeamSelect : MonoBehaviour
 
 		for(int i =0; i < teamMemberSelection.Count; i++)
 		{
-			Panel_TeamSelect_Option  option = (Panel_TeamSelect_Option)Instantiate(_optionPrefab);
+			Panel_TeamSelect_Option  option = Instantiate(_optionPrefab);
 			// Stays null for an occupation with no case below, which would fail on the grid access
 			// further down.
 			Panel_TeamSelect_Occupation_Content occupationContent = null;

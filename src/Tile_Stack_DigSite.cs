@@ -240,7 +240,7 @@ public class Tile_Stack_DigSite : Tile {
             Specimen specimen = WorldManager.instance.digSiteWorld.availableArtifactsOfType( type )[ UnityEngine.Random.Range( 0, WorldManager.instance.digSiteWorld.availableArtifactsOfType( type ).Count ) ];
 
             // Instantate the artifact prefab and initialize it properly.
-            Placeable_Specimen specObj = (Placeable_Specimen) Instantiate( WorldManager.instance.digSiteWorld.artifactPrefab );
+            Placeable_Specimen specObj = Instantiate( WorldManager.instance.digSiteWorld.artifactPrefab );
             specObj.Init( specimen );
             // Placing the find against this stack means that its attachedTile later resolves to
             // whatever block is on top at that time.

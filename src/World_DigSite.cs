@@ -203,7 +203,7 @@ public class World_DigSite : AbstractWorld
                     }
                     if (tilePrefab != null)
                     {
-                        Tile_DigSite newTile = (Tile_DigSite)Instantiate(tilePrefab, Vector3.zero, Quaternion.identity, newTileStack.transform);
+                        Tile_DigSite newTile = Instantiate(tilePrefab, Vector3.zero, Quaternion.identity, newTileStack.transform);
                         //Init tile after instantiation so that the tile's objects host an initial height, position, and number, in this case z needs to be one (before calling ConnectTile) so that they can be linked properly
 
                         newTile.InitTile(zPos, PerlinHeight(xPos, yPos, zPos), newTileStack);

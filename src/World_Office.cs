@@ -81,7 +81,7 @@ public class World_Office : AbstractWorld
 			for ( int y = 0; y < (int)mapSize.y; y++ ) {
 				for ( int z = 0; z < (int)mapSize.z; z++ ) {
                     
-                    Tile_Office groundTile = Instantiate ( tilePrefab, Vector3.zero, Quaternion.identity ) as Tile_Office;
+                    Tile_Office groundTile = Instantiate ( tilePrefab, Vector3.zero, Quaternion.identity );
                     tileObjArray[x , y] = groundTile;
 
                     // Every tile starts fully open. Entries not listed below, such as "X", keep it
