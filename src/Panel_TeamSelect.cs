@@ -375,7 +375,7 @@ public class Panel_TeamSelect : MonoBehaviour
 	{
 		if(!_submitted)
 		{
-			if(_members.Count == 2)
+			if(_members.Count == GameManager.maxMembers)
 			{
 				// Set only for a full team, so a press with an incomplete team blocks no later
 				// submit.

@@ -21,7 +21,7 @@ public class Panel_TeamSelect_Button : MonoBehaviour
 	/// </summary>
 	public void SetLabel(int amount)
 	{
-		if(amount == 2)
+		if(amount == GameManager.maxMembers)
 		{
 			_readyLabel.text = "READY";
 			_button.isEnabled = true;
