@@ -452,9 +452,8 @@ public class Character : MonoBehaviour
 		}
 	}
 
-	private List<Tile> FindPath(Tile hit)
+	private List<Tile> FindPath(Tile end)
 	{
-		Tile end = hit;
 		if(end)
 		{
 			List<Tile> path = WorldManager.instance.currentWorld.FindPath(currentTile, end, (Tile tile) => { return tile.isUsable; });

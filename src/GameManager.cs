@@ -365,17 +365,17 @@ public class GameManager : MonoBehaviour
 
     private List<Specimen> AddSpecimensOfType(Dictionary<string, object> data, string type)
     {
-        List<object> specimenOfType = data[type] as List<object>;
+        List<object> specimenEntries = data[type] as List<object>;
         List<Specimen> specimensOfType = new List<Specimen>();
 
-        for(int i = 0; i < specimenOfType.Count; ++i)
+        for(int i = 0; i < specimenEntries.Count; ++i)
         {
-            Dictionary<string, object> specimenData = specimenOfType[i] as Dictionary<string, object>;
+            Dictionary<string, object> specimenData = specimenEntries[i] as Dictionary<string, object>;
 
             string specimenName = specimenData["Name"] as string;
             string specimenDescription = specimenData["Description"] as string;
             int specimenRarity = int.Parse(specimenData["Rarity"] as string);
-            string specimenHeight = specimenData["SpriteType"] as string;
+            string spriteName = specimenData["SpriteType"] as string;
 
             // An empty StartPeriod or EndPeriod falls back to MiddlePermian. An unknown name makes
             // Enum.Parse throw.
@@ -397,7 +397,7 @@ public class GameManager : MonoBehaviour
             // exactly.
             Specimen.Types t = (Specimen.Types)Enum.Parse(typeof(Specimen.Types), type);
 
-            Specimen info = new Specimen(t, startPeriod, endPeriod, specimenName, specimenDescription, specimenRarity, specimenHeight);
+            Specimen info = new Specimen(t, startPeriod, endPeriod, specimenName, specimenDescription, specimenRarity, spriteName);
             specimensOfType.Add(info);
         }
 
@@ -622,14 +622,14 @@ public class GameManager : MonoBehaviour
         return false;
     }
 
-    public Character SpawnCharacter(Character_Info playerInfo, Tile startTile)
+    public Character SpawnCharacter(Character_Info characterInfo, Tile startTile)
     {
-        Character player = Instantiate(_characterPrefab, Vector3.zero, Quaternion.identity);
+        Character character = Instantiate(_characterPrefab, Vector3.zero, Quaternion.identity);
 
-        player.SetCharacter(playerInfo);
-        player.SetScenePosition(startTile);
+        character.SetCharacter(characterInfo);
+        character.SetScenePosition(startTile);
 
-        return player;
+        return character;
     }
 
     /// <summary>
@@ -1258,15 +1258,13 @@ public class GameManager : MonoBehaviour
                     }
                 }
 
-                Tile_Stack_DigSite[] sInRange;
-                sInRange = null;
                 // If the range query returns null, the previous _stacksInRange is kept and
                 // highlighted again, so the last valid selection stays active.
-                sInRange = WorldManager.instance.digSiteWorld.GetTileStackRange(_startStack, _endStack, true);
+                Tile_Stack_DigSite[] stacksInRange = WorldManager.instance.digSiteWorld.GetTileStackRange(_startStack, _endStack, true);
 
-                if(sInRange != null)
+                if(stacksInRange != null)
                 {
-                    _stacksInRange = sInRange;
+                    _stacksInRange = stacksInRange;
                 }
 
                 //  Find tiles from each other to shows selection

@@ -40,12 +40,12 @@ public class Panel_FossilTimeline_Grid : UIGrid {
         }
         else if (_sortBy == sortByLastPeriod)
         {
-            int aYear = (int)a.GetComponent<Panel_FossilTimeline_Specimen>().specimen.endPeriod;
-            int bYear = (int)b.GetComponent<Panel_FossilTimeline_Specimen>().specimen.endPeriod;
+            int aLastPeriod = (int)a.GetComponent<Panel_FossilTimeline_Specimen>().specimen.endPeriod;
+            int bLastPeriod = (int)b.GetComponent<Panel_FossilTimeline_Specimen>().specimen.endPeriod;
 
             // Numbers compared as text: 10 sorts before 9, so order is by digits, not value, once
             // enum values reach two digits.
-            return string.Compare(aYear.ToString(), bYear.ToString());
+            return string.Compare(aLastPeriod.ToString(), bLastPeriod.ToString());
         }
         return 0;
     }

@@ -70,14 +70,14 @@ public class Panel_PlayerCreation : MonoBehaviour
             // 2 and 4, so the saved _hairType is always even.
             for (int i = 0; i < GameManager.instance.hairSprites.Length; i += 2)
             {
-                var b = Instantiate(_hairstylePrefab);
-                b.transform.parent = _hairGrid.transform;
-                b.transform.localScale = Vector3.one;
-                b.SetOption(i);
+                var hairstyleOption = Instantiate(_hairstylePrefab);
+                hairstyleOption.transform.parent = _hairGrid.transform;
+                hairstyleOption.transform.localScale = Vector3.one;
+                hairstyleOption.SetOption(i);
                 // Option 0 starts toggled on so one hairstyle is always selected.
                 if (i == 0)
                 {
-                    b.GetComponent<UIToggle>().Set(true);
+                    hairstyleOption.GetComponent<UIToggle>().Set(true);
                 }
             }
         }

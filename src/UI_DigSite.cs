@@ -170,9 +170,9 @@ public class UI_DigSite : AbstractUI
     /// </summary>
     public override void EnablePanel(Enum _panelStateEnum)
     {
-        var _panelStates = (PanelStates)_panelStateEnum;
+        var panelState = (PanelStates)_panelStateEnum;
         
-        if (_panelStates != this._panelState)
+        if (panelState != _panelState)
         {
             if (_tweenEnable.IsPlaying()) _tweenEnable.Complete();
 
@@ -180,7 +180,7 @@ public class UI_DigSite : AbstractUI
             {
                 DisablePanel(_panelState);
             }
-            ActivatePanel(_panelStates);
+            ActivatePanel(panelState);
         }
     }
     
@@ -309,13 +309,13 @@ public class UI_DigSite : AbstractUI
 
     public override void DisablePanel(Enum _panelStateEnum)
     {
-        var _panelStates = (PanelStates) _panelStateEnum;
-        if (_panelStates == _panelState)
+        var panelState = (PanelStates) _panelStateEnum;
+        if (panelState == _panelState)
         {
             // State drops to Game immediately, before the closing animation ends.
             _panelState = PanelStates.Game;
             if (_tweenDisable != null) _tweenDisable.Complete();
-            switch (_panelStates)
+            switch (panelState)
             {
                 case PanelStates.Start:
                 {

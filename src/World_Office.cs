@@ -172,24 +172,24 @@ public class World_Office : AbstractWorld
 
 				// +y is north, -y south, +x east, -x west. Off the grid GetTileAt returns null, so
 				// edge tiles get null neighbours.
-				Tile_Office tempTile2 = (Tile_Office)GetTileAt ( new Vector2 ( x, y + 1 ) );
-				if ( tempTile2 != null && tempTile2.isAccessibleByDirection ( Directions.South ) ) {
-					north = tempTile2;
+				Tile_Office neighbor = (Tile_Office)GetTileAt ( new Vector2 ( x, y + 1 ) );
+				if ( neighbor != null && neighbor.isAccessibleByDirection ( Directions.South ) ) {
+					north = neighbor;
 				}
 
-				tempTile2 = (Tile_Office)GetTileAt ( new Vector2 ( x, y - 1 ) );
-				if ( tempTile2 != null && tempTile2.isAccessibleByDirection ( Directions.North ) ) {
-					south = tempTile2;
+				neighbor = (Tile_Office)GetTileAt ( new Vector2 ( x, y - 1 ) );
+				if ( neighbor != null && neighbor.isAccessibleByDirection ( Directions.North ) ) {
+					south = neighbor;
 				}
 
-				tempTile2 = (Tile_Office)GetTileAt ( new Vector2 ( x + 1, y ) );
-				if ( tempTile2 != null && tempTile2.isAccessibleByDirection ( Directions.West ) ) {
-					east =tempTile2;
+				neighbor = (Tile_Office)GetTileAt ( new Vector2 ( x + 1, y ) );
+				if ( neighbor != null && neighbor.isAccessibleByDirection ( Directions.West ) ) {
+					east =neighbor;
 				}
 
-				tempTile2 = (Tile_Office)GetTileAt ( new Vector2 ( x - 1, y ) );
-				if ( tempTile2 != null && tempTile2.isAccessibleByDirection ( Directions.East ) ) {
-					west =tempTile2;
+				neighbor = (Tile_Office)GetTileAt ( new Vector2 ( x - 1, y ) );
+				if ( neighbor != null && neighbor.isAccessibleByDirection ( Directions.East ) ) {
+					west =neighbor;
 				}
 
 				//Every tile enumerates what tiles its connected to, useful for pathfinding.
