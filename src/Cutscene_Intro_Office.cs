@@ -160,7 +160,7 @@ public class Cutscene_Intro_Office : AbstractCutscene
         {
             case "moveTo":
                 // Metadata format: "<full name or Player>;x,y[;IsoDirection]", for example
-                // "Player;3,5;North".
+                // "Player;3,5;BottomRight".
                 string[] moveToData = metadata.Split(';');
                 string[] pos = moveToData[1].Split(',');
                 // The coordinates must be integers, because values such as "3.5" make int.Parse
