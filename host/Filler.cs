@@ -1,7 +1,7 @@
 // Fills a scene object's empty serialized references the way the scene file would: a reference to
 // a component becomes a child object holding it (or the object's own component for the fields
 // that name it), "...Prefab" references become prefabs outside the scene, sprites and textures
-// become blank named placeholders. The scenes set by hand whatever a job needs beyond that.
+// become blank named placeholders. The scenes set by hand whatever the game needs beyond that.
 using System;
 using System.Collections.Generic;
 using System.Linq;

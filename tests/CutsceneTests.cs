@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Dialogue and cutscenes (DESIGN 8, jobs 13, 14, 15 and 17): the dialogue box, the dig-site
+/// Dialogue and cutscenes: the dialogue box, the dig-site
 /// tutorial, the office intro and tutorial, the post-dig scenes and DebugManager.LoadCutscene.
 /// </summary>
 public class CutsceneTests

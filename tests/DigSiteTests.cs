@@ -1,4 +1,4 @@
-// The dig-site jobs (DESIGN 8, jobs 9 to 12) played through the host on Red Gully with seed 7,
+// The dig site played through the host on Red Gully with seed 7,
 // from a saved player and team in the office, and the rules they rest on.
 using System;
 using System.IO;

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The office (DESIGN 8, jobs 6 to 8), reached as a returning player with a saved player and team:
+/// The office, reached as a returning player with a saved player and team:
 /// the first run creates them and submits the team, the second skips the tutorial into the office,
 /// and each test then starts from a copy of that save and begins the game from the title.
 /// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-/// <summary>The start screen's jobs: title and intro, player creation, team select and tutorial choice, options.</summary>
+/// <summary>The start screen: title and intro, player creation, team select and tutorial choice, options.</summary>
 public class StartScreenTests
 {
     /// <summary>A new player's creation as far as the Submit button (Ann Lee, She/Her, the first occupation).</summary>
